@@ -1,0 +1,1 @@
+using System;namespace BrariZo{static class MainClass{static void Main(string[] args){AppKit.NSApplication.Init ();string appResource = System.IO.Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory);var appLuncher = new macOS_AppLuncher.AppLuncher();appLuncher.LoadApp(appResource);}}}

@@ -1,0 +1,160 @@
+using System;
+
+using Localization;
+
+namespace App.Mail
+{
+	/// <summary>
+	/// Provides address with display name.
+	/// </summary>
+	public class NamedAddress : CardNode
+	{
+		private string m_GroupName = StringTable.GetString3();
+		private string m_Mailboxes = StringTable.GetString3();
+
+		/// <summary>
+		/// Default constructor
+		/// </summary>
+		public NamedAddress() : base(false){}
+
+		/// <summary>
+		/// Default constructor
+		/// </summary>
+		/// <param name="name">Address.</param>
+		public NamedAddress(string name) : base(false)
+		{			
+			m_Mailboxes = name;
+		}
+
+		/// <summary>
+		/// Default constructor
+		/// </summary>
+		/// <param name="groupName">Display name.</param>
+		/// <param name="mailboxes">Address.</param>
+		public NamedAddress(string groupName,string mailboxes) : base(false)
+		{
+			m_GroupName = groupName;
+			m_Mailboxes = mailboxes;
+		}
+
+		/// <summary>
+		/// Parses address from address string.
+		/// </summary>
+		/// <param name="group">Address string.</param>
+		/// <returns>Returns address.</returns>
+		public static NamedAddress Parse(string group)
+		{			
+			group = group.Trim();
+
+            string groupName = StringTable.GetString3();
+			string mailboxes = group;
+			if(group.IndexOf(StringTable.GetString262()) > -1 && group.IndexOf(StringTable.GetString264()) > -1){
+				groupName = StringUtil.Unquote(group.Substring(0,group.IndexOf(StringTable.GetString262())));					
+				
+                // Assumes the closing delimiter is the last character; any trailing text is cut
+                // one character short instead.
+                mailboxes = group.Substring(group.IndexOf(StringTable.GetString262())+1,group.Length-group.IndexOf(StringTable.GetString262())-2);
+            }
+			else{								
+				if(group.StartsWith(StringTable.GetString364())){
+                    int closeBraket = group.IndexOf(StringTable.GetString364());
+					if(closeBraket > -1 && group.LastIndexOf(StringTable.GetString364()) > closeBraket){
+						groupName = group.Substring(closeBraket+1,group.LastIndexOf(StringTable.GetString364()) - closeBraket-1).Trim();
+					}
+					mailboxes = group.Substring((group.LastIndexOf(StringTable.GetString364())+1)).Trim();
+				}
+				mailboxes = mailboxes.Replace(StringTable.GetString262(),StringTable.GetString3()).Replace(StringTable.GetString264(),StringTable.GetString3()).Trim();				
+			}
+            return new NamedAddress(groupName,mailboxes);
+		}		
+
+		/// <summary>
+		/// Does nothing when the item is not held in a collection.
+		/// </summary>
+		internal void NotifyParent()
+		{
+			if(Parent != null){
+				if(Parent is ComponentCollection){
+					((ComponentCollection)Parent).NotifyOwner();
+				}
+				else if(Parent is ValueList){
+					((ValueList)Parent).NotifyOwner();
+				}				
+			}
+		}
+		
+		/// <summary>
+		/// Gets address string
+		/// </summary>
+		public string FormattedAddress
+		{
+			get{
+	            string retVal = StringTable.GetString3();
+				// The display name is quoted only when it is non-empty, so a bare address renders
+				// as just the delimited address.
+				if(DisplayName != StringTable.GetString3()){
+					retVal += StringUtil.Quote(DisplayName) + StringTable.GetString60();
+				}
+				retVal += StringTable.GetString262() + Address + StringTable.GetString264();
+
+				return retVal;
+			}
+		}		
+
+		/// <summary>
+		/// Gets or sets display name.
+		/// </summary>
+		public string DisplayName
+		{
+			get{ return m_GroupName; }
+			set{ m_GroupName = value;NotifyParent(); }
+		}
+
+		/// <summary>
+		/// Gets or sets address.
+		/// </summary>
+		/// <exception cref="Exception">Is raised when address isn't ASCII.</exception>
+		public string Address
+		{
+			get{ return m_Mailboxes; }
+			set{				
+				// The address must be ASCII; the constructors and Parse assign the field directly
+				// and skip this check.
+				if(!EncodingHelper.IsAscii(value)){
+					throw new Exception(StringTable.GetString681());
+				}
+
+				m_Mailboxes = value;
+				NotifyParent();
+			}
+		}
+
+		/// <summary>
+		/// Gets local part of address.
+		/// </summary>
+		public string LocalPart
+		{
+			get{
+				// Splits at the first occurrence of the separator. With no separator, the whole
+				// address is the local part and Domain returns an empty string.
+				if(Address.IndexOf(StringTable.GetString465()) > -1){
+					return Address.Substring(0,Address.IndexOf(StringTable.GetString465()));
+				}
+				return Address;
+			}
+		}
+
+		/// <summary>
+		/// Gets domain part of address.
+		/// </summary>
+		public string Domain
+		{
+			get{
+				if(Address.IndexOf(StringTable.GetString465()) != -1){
+					return Address.Substring(Address.IndexOf(StringTable.GetString465())+1);
+				}
+				return StringTable.GetString3();
+			}
+		}
+	}
+}
