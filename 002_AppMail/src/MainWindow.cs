@@ -397,24 +397,24 @@ namespace App.Mail
 			}
 
 		
-			using (Convert_Window modal = new Convert_Window(this)) {
+			using (ConvertProgressDialog modal = new ConvertProgressDialog(this)) {
 				modal.Name = StringTable.GetString94 ();
 				modal.SetPosition (Gtk.WindowPosition.CenterAlways);
-				modal.SetConvertType (selectedConvertType);
-				modal.SetTempDirectory (tempOutDir);
-				modal.SetSignature (exportSignature);
-				modal.SetCustomMemory (checkMaintainAccess_Case.Active);
+				modal.OutputFormat = selectedConvertType;
+				modal.WorkingDirectory = tempOutDir;
+				modal.Edition = exportSignature;
+				modal.SplitOutput = checkMaintainAccess_Case.Active;
 				try {
-					modal.SetMemoryLimit (int.Parse (entphMemoryLimit.Text));
+					modal.SplitSizeMB = int.Parse (entphMemoryLimit.Text);
 				} catch {
-					modal.SetMemoryLimit (1024);
+					modal.SplitSizeMB = 1024;
 				}
-				modal.SetSourceTree (treeView_PSTFiles);
-				modal.SetTargetPath (targetpath); //user entered value
-				modal.SetFiles (pstFiles); //initial folders list - inputs
-				modal.setAdvancedClientSource (service_src);
-				modal.setImapClient (client_src);
-				modal.FilterData ();
+				modal.FolderTree = treeView_PSTFiles;
+				modal.DestinationPath = targetpath; //user entered value
+				modal.Documents = pstFiles; //initial folders list - inputs
+				modal.Exchange = service_src;
+				modal.Imap = client_src;
+				modal.StartConversion ();
 				modal.Run ();
 				modal.Destroy ();
 			}
