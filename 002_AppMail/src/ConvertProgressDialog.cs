@@ -96,7 +96,7 @@ namespace App.Mail
 			base.SetPosition(WindowPosition.CenterAlways);
 			base.ModifyBg(StateType.Normal, new Gdk.Color(253, 253, 253));
 			base.TransientFor = parent;
-			this.separator = Path.DirectorySeparatorChar.ToString();
+			this.separator = System.IO.Path.DirectorySeparatorChar.ToString();
 			base.Title = StringTable.GetString481();
 			this.foldersToConvert = new List<FolderInfo>();
 		}
@@ -830,7 +830,7 @@ namespace App.Mail
 		private string SanitizeFileName(string name)
 		{
 			// Each invalid file-name character is replaced by the GetString363 text.
-			return string.Join(StringTable.GetString363(), name.Split(Path.GetInvalidFileNameChars()));
+			return string.Join(StringTable.GetString363(), name.Split(System.IO.Path.GetInvalidFileNameChars()));
 		}
 		private void ExportFolderToFiles(FolderInfo fi, string targetDirectory, string format)
 		{
@@ -1233,7 +1233,7 @@ namespace App.Mail
 				// Without a title, the target store takes the source file name.
 				if (string.IsNullOrEmpty(title))
 				{
-					this.storeName = Path.GetFileName(this.sourcePath);
+					this.storeName = System.IO.Path.GetFileName(this.sourcePath);
 				}
 				else
 				{
@@ -1305,7 +1305,7 @@ namespace App.Mail
 			}
 			else if (this.OutputFormat == StringTable.GetString80() || this.OutputFormat == StringTable.GetString81() || this.OutputFormat == StringTable.GetString83() || this.OutputFormat == StringTable.GetString520() || this.OutputFormat == StringTable.GetString79() || this.OutputFormat == StringTable.GetString82() || this.OutputFormat == StringTable.GetString84() || this.OutputFormat == StringTable.GetString85())
 			{
-				this.storeName = Path.GetFileName(this.sourcePath);
+				this.storeName = System.IO.Path.GetFileName(this.sourcePath);
 				// The lower-cased file name has the GetString546 text removed to form the store
 				// name.
 				this.storeName = this.storeName.ToLower().Replace(StringTable.GetString546(), StringTable.GetString3());
@@ -1361,7 +1361,7 @@ namespace App.Mail
 				{
 					Directory.CreateDirectory(this.WorkingDirectory);
 				}
-				this.storeName = Path.GetFileName(this.sourcePath);
+				this.storeName = System.IO.Path.GetFileName(this.sourcePath);
 				this.storeName = this.storeName.ToLower().Replace(StringTable.GetString546(), StringTable.GetString3());
 				if (this.foldersToConvert != null)
 				{
@@ -1422,7 +1422,7 @@ namespace App.Mail
 				{
 					Directory.CreateDirectory(this.WorkingDirectory);
 				}
-				this.storeName = Path.GetFileName(this.sourcePath);
+				this.storeName = System.IO.Path.GetFileName(this.sourcePath);
 				this.storeName = this.storeName.ToLower().Replace(StringTable.GetString546(), StringTable.GetString3());
 				if (this.foldersToConvert != null)
 				{
@@ -1467,7 +1467,7 @@ namespace App.Mail
 			try
 			{
 				// Empty pieces are skipped so a leading separator does not produce a rooted
-				// segment. Path.Combine discards the base path when the second part is rooted.
+				// segment. System.IO.Path.Combine discards the base path when the second part is rooted.
 				foreach (string path in folderPath.Split(new string[]
 				{
 					StringTable.GetString488(),
@@ -1476,7 +1476,7 @@ namespace App.Mail
 				{
 					if (!string.IsNullOrEmpty(path))
 					{
-						result = Path.Combine(result, path);
+						result = System.IO.Path.Combine(result, path);
 					}
 				}
 			}
@@ -1573,7 +1573,7 @@ namespace App.Mail
 				// is updated to it.
 				if (string.IsNullOrEmpty(this.WorkingDirectory))
 				{
-					this.WorkingDirectory = Path.GetTempPath();
+					this.WorkingDirectory = System.IO.Path.GetTempPath();
 				}
 				if (!Directory.Exists(this.WorkingDirectory))
 				{

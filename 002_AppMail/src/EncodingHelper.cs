@@ -125,7 +125,7 @@ namespace App.Mail
         public static string AddressToText(IPAddress address)
         {
             try{
-                return StringTable.GetString466();
+                return Dns.GetHostEntry(address).HostName;
             }
             catch{
                 return StringTable.GetString466();

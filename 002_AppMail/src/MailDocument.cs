@@ -183,7 +183,7 @@ namespace App.Mail
 			get {
 				ArrayList arrayList = new ArrayList();
 				foreach (MessageNode node in this.AllNodes) {
-					if (node.iy() == ModeKind.None || node.iy() == ModeKind.Default) {
+					if (node.iy() == ModeKind.Idle || node.iy() == ModeKind.Busy) {
 						arrayList.Add(node);
 					}
 				}
@@ -210,7 +210,7 @@ namespace App.Mail
 		public string Title {
 			get {
 				foreach (MessageNode node in this.AllNodes) {
-					if (node.iv() == ItemFlags.Title) {
+					if (node.iv() == ItemFlags.FlagB) {
 						return node.jq();
 					}
 				}
@@ -225,7 +225,7 @@ namespace App.Mail
 		public string Subject {
 			get {
 				foreach (MessageNode node in this.AllNodes) {
-					if (node.iv() == ItemFlags.Subject) {
+					if (node.iv() == ItemFlags.FlagC) {
 						return node.jq();
 					}
 				}

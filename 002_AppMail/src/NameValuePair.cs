@@ -272,7 +272,7 @@ namespace App.Mail
 		private string name = Localization.StringTable.GetString3();
 
 		public Setting()
-		: base(true)
+		: base(false)
 		{
 			// Owner links the list back to this setting so list edits reach NotifyChanged.
 			values = new ValueList();

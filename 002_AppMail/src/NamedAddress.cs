@@ -15,13 +15,13 @@ namespace App.Mail
 		/// <summary>
 		/// Default constructor
 		/// </summary>
-		public NamedAddress() : base(false){}
+		public NamedAddress() : base(true){}
 
 		/// <summary>
 		/// Default constructor
 		/// </summary>
 		/// <param name="name">Address.</param>
-		public NamedAddress(string name) : base(false)
+		public NamedAddress(string name) : base(true)
 		{			
 			m_Mailboxes = name;
 		}
@@ -31,7 +31,7 @@ namespace App.Mail
 		/// </summary>
 		/// <param name="groupName">Display name.</param>
 		/// <param name="mailboxes">Address.</param>
-		public NamedAddress(string groupName,string mailboxes) : base(false)
+		public NamedAddress(string groupName,string mailboxes) : base(true)
 		{
 			m_GroupName = groupName;
 			m_Mailboxes = mailboxes;
