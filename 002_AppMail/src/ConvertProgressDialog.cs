@@ -655,11 +655,11 @@ namespace App.Mail
 				{
 					'\\'
 				});
-				// Segments are not filtered for empty strings here, unlike CreateFolderPath.
+				// Empty segments are skipped as in CreateFolderPath, so the walk follows the chain it built.
 				FolderInfo folderInfo = this.TargetStorage.RootFolder;
 				foreach (string text in array)
 				{
-					if (this.TargetStorage != null)
+					if (!string.IsNullOrEmpty(text) && this.TargetStorage != null)
 					{
 						try
 						{

@@ -176,7 +176,7 @@ namespace App.Mail
 		}
 
 		/// <summary>
-		/// Keeps only nodes whose mode is None or Default; rebuilds the whole node list on each
+		/// Keeps only nodes whose mode is Idle or Busy (attachment or inline); rebuilds the whole node list on each
 		/// read.
 		/// </summary>
 		public MessageNode[] ExportableNodes {
@@ -204,7 +204,7 @@ namespace App.Mail
 		}
 
 		/// <summary>
-		/// Returns the first node flagged as Title in depth-first order, or null when there is
+		/// Returns the first plain-text (FlagB) node in depth-first order, or null when there is
 		/// none.
 		/// </summary>
 		public string Title {
@@ -219,7 +219,7 @@ namespace App.Mail
 		}
 
 		/// <summary>
-		/// Returns the first node flagged as Subject in depth-first order, or null when there is
+		/// Returns the first HTML (FlagC) node in depth-first order, or null when there is
 		/// none.
 		/// </summary>
 		public string Subject {

@@ -19,7 +19,7 @@ namespace AppMail.Tests
 
 		string Run (string store, string format, Action<App.Mail.ConvertProgressDialog> setup = null)
 		{
-			string destination = Directory.CreateDirectory (Path.Combine (dir, "out" + format)).FullName;
+			string destination = Directory.CreateDirectory (Path.Combine (dir, "out" + Directory.GetDirectories (dir).Length)).FullName;
 			TestStore.Convert (store, format, destination, setup).Destroy ();
 			return destination;
 		}

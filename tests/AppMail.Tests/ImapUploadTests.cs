@@ -66,7 +66,8 @@ namespace AppMail.Tests
 			client.SecurityOptions = SecurityOptions.None;
 			ConvertProgressDialog dialog = TestStore.Convert (store, StringTable.GetString91 (), dir, d => d.Imap = client);
 			dialog.Destroy ();
-			Directory.Delete (dialog.WorkingDirectory, true);
+			if (Directory.Exists (dialog.WorkingDirectory))
+				Directory.Delete (dialog.WorkingDirectory, true);
 		}
 
 		static List<string> Subjects (string folder, int count)

@@ -76,7 +76,8 @@ namespace AppMail.Tests
 			setup?.Invoke (dialog);
 			// gtk-sharp 2 sets no SynchronizationContext, so the worker's completion would touch the
 			// widgets from a pool thread while StartConversion's loop does too (it crashes GTK now
-			// and then). Here completion is posted to the GLib loop that StartConversion pumps.
+			// and then). Here completion is posted to the GLib loop that StartConversion pumps, at
+			// default priority: an idle source would starve behind the loop's redraws.
 			SynchronizationContext previous = SynchronizationContext.Current;
 			SynchronizationContext.SetSynchronizationContext (new GLibContext ());
 			try {
@@ -91,7 +92,7 @@ namespace AppMail.Tests
 		{
 			public override void Post (SendOrPostCallback callback, object state)
 			{
-				GLib.Idle.Add (() => {
+				GLib.Timeout.Add (0, () => {
 					callback (state);
 					return false;
 				});
