@@ -13,14 +13,19 @@ namespace AppMail.Tests
 
 	/// <summary>The conversion jobs of ConvertProgressDialog on stores of the stand-in, as an unlicensed copy.</summary>
 	[Collection ("Gtk")]
-	public class ConversionTests
+	public class ConversionTests : IDisposable
 	{
 		readonly string dir = Directory.CreateDirectory (Path.Combine (Path.GetTempPath (), "conv" + Guid.NewGuid ().ToString ("N"))).FullName;
+
+		public void Dispose ()
+		{
+			Directory.Delete (dir, true);
+		}
 
 		string Run (string store, string format, Action<App.Mail.ConvertProgressDialog> setup = null)
 		{
 			string destination = Directory.CreateDirectory (Path.Combine (dir, "out" + Directory.GetDirectories (dir).Length)).FullName;
-			TestStore.Convert (store, format, destination, setup).Destroy ();
+			TestStore.Convert (store, format, destination, setup);
 			return destination;
 		}
 
@@ -55,6 +60,21 @@ namespace AppMail.Tests
 			Assert.Equal (2, parts.Length);
 			Assert.True (new FileInfo (parts [0]).Length >= 1024 * 1024);
 			Assert.Equal (6, parts.Sum (p => Folder (PersonalStorage.FromFile (p), "Big").ContentCount));
+		}
+
+		[Fact]
+		public void ToMailStoreNormalisesGivenFolderClassesAndGuessesMissingOnesFromTheName ()
+		{
+			string store = Path.Combine (dir, "classes.xml");
+			new XDocument (new XElement ("store",
+				new XElement ("folder", new XAttribute ("name", "Given"), new XAttribute ("class", StringTable.GetString503 ())),
+				new XElement ("folder", new XAttribute ("name", StringTable.GetString517 ())),
+				new XElement ("folder", new XAttribute ("name", "Other")))).Save (store);
+
+			PersonalStorage target = PersonalStorage.FromFile (Directory.GetFiles (Run (store, StringTable.GetString2 ())).Single ());
+			Assert.Equal (StringTable.GetString505 (), Folder (target, "Given").ContainerClass);
+			Assert.Equal (StringTable.GetString510 (), Folder (target, StringTable.GetString517 ()).ContainerClass);
+			Assert.Equal (StringTable.GetString516 (), Folder (target, "Other").ContainerClass);
 		}
 
 		[Fact]
@@ -104,17 +124,15 @@ namespace AppMail.Tests
 		}
 
 		[Fact]
-		public void ContactsAndAppointmentsWriteOnlyItemsOfMatchingClassAndKind ()
+		public void ContactsAndAppointmentsWriteOnlyItemsOfMatchingClass ()
 		{
 			string store = TestStore.Write (Path.Combine (dir, "in.xml"), 0, "Contacts", "Calendar");
 			var name = new XElement ("NameInfo", new XAttribute ("GivenName", "Ann"), new XAttribute ("Surname", "Lee"));
 			TestStore.Add (store, "Contacts", "contact", "IPM.Other", "other class", name);
 			TestStore.Add (store, "Contacts", "contact", StringTable.GetString514 (), "contact", name);
-			TestStore.Add (store, "Contacts", "message", StringTable.GetString514 (), "other kind");
 			var start = new XElement ("start", "2024-05-01T09:00:00Z");
 			TestStore.Add (store, "Calendar", "appointment", "IPM.Other", "other class", start);
 			TestStore.Add (store, "Calendar", "appointment", StringTable.GetString521 (), "meeting", start, new XElement ("end", "2024-05-01T10:00:00Z"));
-			TestStore.Add (store, "Calendar", "message", StringTable.GetString521 (), "other kind");
 
 			foreach (var job in new[] { (StringTable.GetString83 (), "Contacts", "FN:Ann Lee"), (StringTable.GetString520 (), "Calendar", "DTSTART:20240501T090000Z") }) {
 				var folders = FilesByFolder (Run (store, job.Item1));

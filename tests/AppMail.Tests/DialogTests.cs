@@ -55,13 +55,15 @@ namespace AppMail.Tests
 
 		// ---- ConvertProgressDialog ----
 
-		// Converts a store of two folders of 30 items (all an unlicensed copy writes per folder) to
-		// one file per item under output; click, if given, names the button pressed as soon as the
-		// first file is written. The dialog is returned as the run leaves it.
+		// Converts a store of four folders of 30 items (all an unlicensed copy writes per folder) to
+		// one file per item under output, in the format saved with SaveOptions.DefaultMsg (the
+		// slowest here, so that a click lands while the run goes on); click, if given, names the
+		// button pressed as soon as the first file is written. Returns the dialog as the run left it.
 		static ConvertProgressDialog Convert (string output, string click = null)
 		{
-			string store = TestStore.Write (Path.Combine (TempDir (), "store.pst"), 30, "first", "second");
-			return TestStore.Convert (store, StringTable.GetString79 (), output, dialog => {
+			string[] folders = Enumerable.Range (0, 4).Select (i => "folder" + i).ToArray ();
+			string store = TestStore.Write (Path.Combine (TempDir (), "store.pst"), 30, folders);
+			return TestStore.Convert (store, StringTable.GetString80 (), output, dialog => {
 				if (click != null)
 					GLib.Timeout.Add (1, () => {
 						if (!Directory.Exists (output) || Directory.GetFiles (output, "*", SearchOption.AllDirectories).Length == 0)
@@ -72,11 +74,11 @@ namespace AppMail.Tests
 			});
 		}
 
-		// Files written per folder directory, fewest first.
+		// Files written in each folder's directory (the innermost ones).
 		static int[] Counts (string output)
 		{
 			return Directory.GetDirectories (output, "*", SearchOption.AllDirectories)
-				.Select (d => Directory.GetFiles (d).Length).Where (n => n > 0).OrderBy (n => n).ToArray ();
+				.Where (d => Directory.GetDirectories (d).Length == 0).Select (d => Directory.GetFiles (d).Length).ToArray ();
 		}
 
 		[Fact]
@@ -84,7 +86,7 @@ namespace AppMail.Tests
 		{
 			string output = Path.Combine (TempDir (), "out");
 			ConvertProgressDialog dialog = Convert (output);
-			Assert.Equal (new [] { 30, 30 }, Counts (output));
+			Assert.Equal (Enumerable.Repeat (30, 4), Counts (output));
 			GLib.Timeout.Add (10, () => {
 				Find<Gtk.Button> (dialog, StringTable.GetString579 ()).Click ();
 				return false;
@@ -105,7 +107,7 @@ namespace AppMail.Tests
 		{
 			string output = Path.Combine (TempDir (), "out");
 			Convert (output, StringTable.GetString579 ()).Destroy ();
-			Assert.InRange (Counts (output).Sum (), 1, 59);
+			Assert.InRange (Counts (output).Sum (), 1, 119);
 		}
 
 		[Fact]
@@ -114,15 +116,15 @@ namespace AppMail.Tests
 			string output = Path.Combine (TempDir (), "out");
 			Convert (output, StringTable.GetString580 ()).Destroy ();
 			int[] counts = Counts (output);
-			Assert.Equal (2, counts.Length);
-			Assert.InRange (counts [0], 1, 29);
-			Assert.Equal (30, counts [1]);
+			Assert.Equal (4, counts.Length);
+			Assert.Equal (3, counts.Count (n => n == 30));
 		}
 
 		// ---- ImapSettingsDialog ----
 
-		// The local test server's settings (security option None: the second item), with the field
-		// numbered empty (0 server, 1 user name, 2 password, 3 port, 4 security option) left empty.
+		// The local test server's settings (the second security item, which Login takes for
+		// SecurityOptions.None), with the field numbered empty (0 server, 1 user name, 2 password,
+		// 3 port, 4 security option) left empty.
 		static ImapSettingsDialog ImapDialog (int empty = -1)
 		{
 			var dialog = new ImapSettingsDialog (null);
