@@ -351,70 +351,9 @@ namespace Localization
 		public static string GetString343 () { return "getstring343"; }
 		public static string GetString344 () { return "getstring344"; }
 		public static string GetString345 () { return "getstring345"; }
-		public static string GetString346 () { return "getstring346"; }
-		public static string GetString347 () { return "getstring347"; }
-		public static string GetString348 () { return "getstring348"; }
-		public static string GetString349 () { return "getstring349"; }
-		public static string GetString350 () { return "getstring350"; }
-		public static string GetString351 () { return "getstring351"; }
-		public static string GetString352 () { return "getstring352"; }
-		public static string GetString353 () { return "getstring353"; }
-		public static string GetString354 () { return "getstring354"; }
-		public static string GetString355 () { return "getstring355"; }
-		public static string GetString356 () { return "getstring356"; }
-		public static string GetString357 () { return "getstring357"; }
-		public static string GetString358 () { return "getstring358"; }
-		public static string GetString359 () { return "getstring359"; }
-		public static string GetString360 () { return "getstring360"; }
-		public static string GetString361 () { return "getstring361"; }
 		public static string GetString362 () { return "getstring362"; }
 		public static string GetString363 () { return "getstring363"; }
 		public static string GetString364 () { return "getstring364"; }
-		public static string GetString365 () { return "getstring365"; }
-		public static string GetString366 () { return "getstring366"; }
-		public static string GetString367 () { return "getstring367"; }
-		public static string GetString368 () { return "getstring368"; }
-		public static string GetString369 () { return "getstring369"; }
-		public static string GetString370 () { return "getstring370"; }
-		public static string GetString371 () { return "getstring371"; }
-		public static string GetString372 () { return "getstring372"; }
-		public static string GetString373 () { return "getstring373"; }
-		public static string GetString374 () { return "getstring374"; }
-		public static string GetString375 () { return "getstring375"; }
-		public static string GetString376 () { return "getstring376"; }
-		public static string GetString377 () { return "getstring377"; }
-		public static string GetString378 () { return "getstring378"; }
-		public static string GetString379 () { return "getstring379"; }
-		public static string GetString380 () { return "getstring380"; }
-		public static string GetString381 () { return "getstring381"; }
-		public static string GetString382 () { return "getstring382"; }
-		public static string GetString383 () { return "getstring383"; }
-		public static string GetString384 () { return "getstring384"; }
-		public static string GetString385 () { return "getstring385"; }
-		public static string GetString386 () { return "getstring386"; }
-		public static string GetString387 () { return "getstring387"; }
-		public static string GetString388 () { return "getstring388"; }
-		public static string GetString389 () { return "getstring389"; }
-		public static string GetString390 () { return "getstring390"; }
-		public static string GetString391 () { return "getstring391"; }
-		public static string GetString392 () { return "getstring392"; }
-		public static string GetString393 () { return "getstring393"; }
-		public static string GetString394 () { return "getstring394"; }
-		public static string GetString395 () { return "getstring395"; }
-		public static string GetString396 () { return "getstring396"; }
-		public static string GetString397 () { return "getstring397"; }
-		public static string GetString398 () { return "getstring398"; }
-		public static string GetString399 () { return "getstring399"; }
-		public static string GetString400 () { return "getstring400"; }
-		public static string GetString401 () { return "getstring401"; }
-		public static string GetString402 () { return "getstring402"; }
-		public static string GetString403 () { return "getstring403"; }
-		public static string GetString404 () { return "getstring404"; }
-		public static string GetString405 () { return "getstring405"; }
-		public static string GetString406 () { return "getstring406"; }
-		public static string GetString407 () { return "getstring407"; }
-		public static string GetString408 () { return "getstring408"; }
-		public static string GetString409 () { return "getstring409"; }
 		public static string GetString410 () { return "getstring410"; }
 		public static string GetString411 () { return "getstring411"; }
 		public static string GetString412 () { return "getstring412"; }
@@ -586,13 +525,6 @@ namespace Localization
 		public static string GetString578 () { return "getstring578"; }
 		public static string GetString579 () { return "getstring579"; }
 		public static string GetString580 () { return "getstring580"; }
-		public static string GetString581 () { return "getstring581"; }
-		public static string GetString582 () { return "getstring582"; }
-		public static string GetString583 () { return "getstring583"; }
-		public static string GetString584 () { return "getstring584"; }
-		public static string GetString585 () { return "getstring585"; }
-		public static string GetString586 () { return "getstring586"; }
-		public static string GetString587 () { return "getstring587"; }
 		public static string GetString588 () { return "getstring588"; }
 		public static string GetString589 () { return "getstring589"; }
 		public static string GetString590 () { return "getstring590"; }
@@ -630,8 +562,6 @@ namespace Localization
 		public static string GetString622 () { return "getstring622"; }
 		public static string GetString623 () { return "getstring623"; }
 		public static string GetString624 () { return "getstring624"; }
-		public static string GetString625 () { return "getstring625"; }
-		public static string GetString626 () { return "getstring626"; }
 		public static string GetString627 () { return "getstring627"; }
 		public static string GetString628 () { return "getstring628"; }
 		public static string GetString629 () { return "getstring629"; }
@@ -665,10 +595,6 @@ namespace Localization
 		public static string GetString657 () { return "getstring657"; }
 		public static string GetString658 () { return "getstring658"; }
 		public static string GetString659 () { return "getstring659"; }
-		public static string GetString660 () { return "getstring660"; }
-		public static string GetString661 () { return "getstring661"; }
-		public static string GetString662 () { return "getstring662"; }
-		public static string GetString663 () { return "getstring663"; }
 		public static string GetString664 () { return "getstring664"; }
 		public static string GetString665 () { return "getstring665"; }
 		public static string GetString666 () { return "getstring666"; }
