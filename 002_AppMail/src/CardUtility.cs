@@ -255,9 +255,9 @@ namespace App.Mail
 				if(paramInd > -1){
 					headerStr = headerStr.Substring(paramInd + paramName.Length+1);
 					if(headerStr.StartsWith(StringTable.GetString364())){
-						// A quoted value with no closing quote makes IndexOf return -1, and
-						// Substring then throws.
-						return headerStr.Substring(1,headerStr.IndexOf(StringTable.GetString364(),1)-1);
+						// A quoted value with no closing quote runs to the end of the value.
+						int quote_end = headerStr.IndexOf(StringTable.GetString364(),1);
+						return headerStr.Substring(1,(quote_end > -1 ? quote_end : headerStr.Length)-1);
 					}
 					else{
 						int val_end = headerStr.Length;

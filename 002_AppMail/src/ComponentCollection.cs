@@ -96,8 +96,6 @@ namespace App.Mail
 				int posB = StringUtil.IndexOfUnquoted(strm.Remaining,':');
 				//Single address
 				if(posB == -1 || (posA < posB && posA != -1)){
-					// Parsed items are added to the list directly without setting Parent, so edits
-					// on them do not reach the owner line.
 					_items.Add(NamedAddress.Parse(strm.ReadUntil(',')));
 				}
 				//Setting
@@ -111,6 +109,10 @@ namespace App.Mail
 				}				
 			}
 			// Parsed items are appended after existing ones; the collection is not cleared first.
+			// Each item links back here, so a later edit on it refreshes the owner line.
+			foreach(CardNode item in _items){
+				item.Parent = this;
+			}
 			NotifyOwner();
 		}		
 

@@ -179,9 +179,9 @@ namespace App.Mail
 						{
 							if (this.statusText.Length > 100)
 							{
-								// A status longer than 100 characters keeps only the text from
-								// index 99 onward before it is shown.
-								this.statusText = this.statusText.Substring(99);
+								// A status longer than 100 characters keeps only its first 100
+								// characters before it is shown.
+								this.statusText = this.statusText.Substring(0, 100);
 							}
 							this.statusLabel.Text = this.statusText;
 							this.sourceLabel.Text = this.sourceText;
@@ -203,32 +203,37 @@ namespace App.Mail
 		}
 		private void OnWorkerCompleted(object obj, RunWorkerCompletedEventArgs args)
 		{
-			try
+			// With no synchronization context this runs on a pool thread, so the labels are set on
+			// the GTK thread; the queued call also wakes the StartConversion loop.
+			Gtk.Application.Invoke(delegate
 			{
-				this.isWorking = false;
-				// The final status distinguishes a cancelled run, a failed run and a completed
-				// run.
-				if (args.Cancelled)
+				try
 				{
-					this.statusLabel.Text = StringTable.GetString484();
+					this.isWorking = false;
+					// The final status distinguishes a cancelled run, a failed run and a completed
+					// run.
+					if (args.Cancelled)
+					{
+						this.statusLabel.Text = StringTable.GetString484();
+					}
+					else if (args.Error != null)
+					{
+						this.statusLabel.Text = StringTable.GetString485();
+					}
+					else
+					{
+						this.statusLabel.Text = StringTable.GetString486();
+					}
+					this.sourceLabel.Text = StringTable.GetString3();
+					this.folderLabel.Text = StringTable.GetString3();
+					this.actionButton.Label = StringTable.GetString483();
 				}
-				else if (args.Error != null)
+				catch (Exception ex)
 				{
-					this.statusLabel.Text = StringTable.GetString485();
+					// A failure while updating the labels is routed to the status text instead.
+					this.ReportProgress(0, 0, ex.Message);
 				}
-				else
-				{
-					this.statusLabel.Text = StringTable.GetString486();
-				}
-				this.sourceLabel.Text = StringTable.GetString3();
-				this.folderLabel.Text = StringTable.GetString3();
-				this.actionButton.Label = StringTable.GetString483();
-			}
-			catch (Exception ex)
-			{
-				// A failure while updating the labels is routed to the status text instead.
-				this.ReportProgress(0, 0, ex.Message);
-			}
+			});
 		}
 		private void ReportProgress(int done, int total, string message)
 		{
@@ -320,7 +325,9 @@ namespace App.Mail
 		{
 			if (mode == 0)
 			{
-				this.statusLabel.Text = message;
+				// Mode 0 comes from the worker, so the message goes to statusText, which the
+				// StartConversion loop copies into the label.
+				this.statusText = message;
 				return;
 			}
 			MessageDialog messageDialog = new MessageDialog(this, Gtk.DialogFlags.DestroyWithParent, Gtk.MessageType.Warning, Gtk.ButtonsType.Close, message, new object[0]);
@@ -958,19 +965,20 @@ namespace App.Mail
 						{
 							this.ShowMessage(ex.Message, 0);
 						}
-						if (format == StringTable.GetString523())
+					}
+					// The folder's mbox writer is closed once, after its last message.
+					if (format == StringTable.GetString81())
+					{
+						try
 						{
-							try
+							if (mboxrdStorageWriter != null)
 							{
-								if (mboxrdStorageWriter != null)
-								{
-									mboxrdStorageWriter.Dispose();
-								}
+								mboxrdStorageWriter.Dispose();
 							}
-							catch (Exception ex2)
-							{
-								this.ShowMessage(ex2.Message, 0);
-							}
+						}
+						catch (Exception ex2)
+						{
+							this.ShowMessage(ex2.Message, 0);
 						}
 					}
 				}
@@ -1520,8 +1528,8 @@ namespace App.Mail
 									// targetFolder belonged to the storage that was just closed.
 									// The same folder chain is rebuilt in the new file, and
 									// GetOrCreateFolder repoints targetFolder at it.
-									this.CreateFolderPath(fi.RetrieveFullPath(), fi.ContainerClass);
-									this.GetOrCreateFolder(fi.RetrieveFullPath());
+									this.CreateFolderPath(this.CleanFolderPath(fi.RetrieveFullPath()), fi.ContainerClass);
+									this.GetOrCreateFolder(this.CleanFolderPath(fi.RetrieveFullPath()));
 								}
 							}
 							// Outside the edition named by GetString55, at most 30 items (num 0 to
@@ -2317,6 +2325,8 @@ namespace App.Mail
 			// isWorking only mirrors the worker state. Completion is detected through
 			// worker.IsBusy.
 			this.isWorking = true;
+			// A document that fails is kept to report the run as failed once all are done.
+			Exception error = null;
 			try
 			{
 				this.ReportProgress(0, 100, StringTable.GetString555());
@@ -2346,13 +2356,15 @@ namespace App.Mail
 										this.ConvertStorage(this.SourceStorage, title, null);
 									}
 								}
-								catch
+								catch (Exception ex)
 								{
+									error = ex;
 								}
 							}
 						}
-						catch
+						catch (Exception ex)
 						{
+							error = ex;
 						}
 					}
 				}
@@ -2361,6 +2373,12 @@ namespace App.Mail
 			{
 			}
 			this.isWorking = false;
+			// A cancel or a failure is handed to OnWorkerCompleted through the event arguments.
+			e.Cancel = this.cancelRequested;
+			if (error != null)
+			{
+				throw error;
+			}
 		}
 		protected void OnSkipClicked(object sender, EventArgs args)
 		{

@@ -281,12 +281,12 @@ namespace App.Mail
                 if(ch == 61)
                 {
                     byte[] replay = new byte[2];
-                    // Always reads two bytes after '='. Near the end of data the unread bytes stay
-                    // 0, and decoding them yields 0 instead of throwing.
-                    strmE.Read(replay,0,2);
+                    // Reads the two bytes after '='. An '=' too near the end of data to have both
+                    // is dropped, as a soft line break is.
+                    int count = strmE.Read(replay,0,2);
 
                     //Soft line break is skipped
-                    if(replay[0] != 13 || replay[1] != 10){
+                    if(count == 2 && (replay[0] != 13 || replay[1] != 10)){
                         try{
                             // A pair that fails to decode is dropped along with its '='.
                             byte[] retValByte = EncodingHelper.DecodeHex(replay);

@@ -165,7 +165,12 @@ namespace App.Mail {
                     break;
                 }
 
-                System.Threading.Thread.Sleep(500);
+                // GTK's pending events run between polls, so the dialog redraws while it waits.
+                while (Gtk.Application.EventsPending()) {
+                    Gtk.Application.RunIteration();
+                }
+
+                System.Threading.Thread.Sleep(100);
             }
 
         }

@@ -126,7 +126,12 @@ namespace App.Mail {
 
                 LbInfo.Text = StatusText;
 
-                System.Threading.Thread.Sleep(500);
+                // GTK's pending events run between polls, so the dialog redraws while it waits.
+                while (Gtk.Application.EventsPending()) {
+                    Gtk.Application.RunIteration();
+                }
+
+                System.Threading.Thread.Sleep(100);
             }
 
             if (this.Succeeded == true) {
@@ -202,7 +207,7 @@ namespace App.Mail {
                     StatusText = StringTable.GetString634();
                     Folders = ImapClient.ListFolders();
 
-                    if (_server != StringTable.GetString635() || _server != StringTable.GetString636()) {
+                    if (_server != StringTable.GetString635() && _server != StringTable.GetString636()) {
                         if (Folders.Count > 0) {
                             foreach (ImapFolderInfo export_folder in Folders) {
                                 if (export_folder.Name.ToLower() == StringTable.GetString637()) {
@@ -287,6 +292,8 @@ namespace App.Mail {
                     LbInfo.Text = StringTable.GetString644();
 
                     OnClose();
+
+                    return;
 
                 } else {
 

@@ -239,7 +239,7 @@ namespace App.Mail
 								break;
 							if (message != null) {
 								try {
-									string fromData = message.SenderEmailAddress;
+									string fromData = message.SenderEmailAddress ?? StringTable.GetString3 ();
 									string subData = message.Subject;
 									string timeStamp = message.DeliveryTime.ToString ();
 									//fetch sender email for particular folder = sender
@@ -426,13 +426,17 @@ namespace App.Mail
 			treeStoreImapFolders = new Gtk.TreeStore (typeof (bool), typeof (Gdk.Pixbuf), typeof (string));
 			TreeIter iterNext = new TreeIter ();  
 			iterNext = new TreeIter ();
+			// Each file keeps its own folder list; the tree's handlers look through all of them.
+			List<FolderEntry> allFolders = new List<FolderEntry> ();
 
 			if (pstFiles != null) {
 				foreach (StorageDocument fileInfoObj in pstFiles) {
 					iterNext = treeStoreImapFolders.AppendValues (true, IconLoader.LoadIcon (this, StringTable.GetString23 (), Gtk.IconSize.Menu), fileInfoObj.Title);
 					UpdateTreeSelectedNode (fileInfoObj, iterNext);
+					allFolders.AddRange (fileInfoObj.Folders);
 				}
 			}
+			objPstTreeFolders = allFolders;
 			treeView_PSTFiles.Model = treeStoreImapFolders;
 			TreePath treepath1 = PathFromIter (iterNext);
 			treeView_PSTFiles.ExpandRow (treepath1, false);
@@ -516,6 +520,9 @@ namespace App.Mail
 			objPstTreeFolders = new List<FolderEntry> ();  
 			if (File.Exists (fileInfoObj.Path)) {
 				try {
+					if (fileInfoObj.Storage != null) {
+						fileInfoObj.Storage.Dispose ();
+					}
 					pst = PersonalStorage.FromFile (fileInfoObj.Path);
 					if (pst != null) {
 						fileInfoObj.Storage = pst;
@@ -733,7 +740,7 @@ namespace App.Mail
 
 		protected virtual void OnAddFileActivated (object sender, System.EventArgs e)
 		{
-			pstFiles = new List<StorageDocument> ();
+			pstFiles = pstFiles ?? new List<StorageDocument> ();
 			Gtk.FileChooserDialog fc = new Gtk.FileChooserDialog (StringTable.GetString63 (), null, FileChooserAction.Open);
 			fc.AddButton (Gtk.Stock.Cancel, Gtk.ResponseType.Cancel);
 			fc.AddButton (Gtk.Stock.Open, Gtk.ResponseType.Ok);
@@ -811,7 +818,7 @@ namespace App.Mail
 			fc.SelectMultiple = false;
 
 			if (fc.Run () == (int)(Gtk.ResponseType.Ok)) {
-				string folderPath = fc.CurrentFolder;
+				string folderPath = fc.Filename;
 				AddPSTFolderItems (folderPath);
 			}
 			
@@ -825,7 +832,7 @@ namespace App.Mail
 				try {
 					foreach (StorageDocument fileInfObj in pstFiles.ToArray()) {
 						try {
-							if (fileInfObj.Path == selectedPath) {
+							if (fileInfObj.Title == selectedPath) {
 								pstFiles.Remove (fileInfObj);
 							}
 						} catch {
@@ -844,7 +851,8 @@ namespace App.Mail
 			TreeModel model = treeView_PSTFiles.Model;
 			TreeIter iter;
 			model.GetIter (out iter, args.Path);
-			object path = model.GetValue (iter, 0);
+			// Column 2 holds the file's title; column 0 is its check box.
+			object path = model.GetValue (iter, 2);
 			selectedPath = path.ToString ();
 		}
 
@@ -931,8 +939,8 @@ namespace App.Mail
 			fc.DefaultResponse = (Gtk.ResponseType)Gtk.ResponseType.Ok;
 			fc.SelectMultiple = false;
 			if (fc.Run () == (int)(Gtk.ResponseType.Ok)) {
-				exLPSPath.Text = fc.CurrentFolder;
-				targetpath = fc.CurrentFolder;
+				exLPSPath.Text = fc.Filename;
+				targetpath = fc.Filename;
 			}
 			fc.Destroy ();
 		}

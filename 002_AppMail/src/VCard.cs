@@ -255,12 +255,12 @@ namespace App.Mail
 					if(!EncodingHelper.IsAscii(inVal)){
 						string encVal = EncodingHelper.EncodeEncodedWord(inVal,StringTable.GetString331());
 						val = left + StringTable.GetString364() + encVal + StringTable.GetString364() + right;
-						// pos is advanced by the change in length so it stays in step with the
-						// rewritten string.
-						pos += ind2 + 1 + encVal.Length - inVal.Length;
+						// pos is moved past the closing delimiter, corrected by the change in
+						// length so it stays in step with the rewritten string.
+						pos = ind2 + 1 + encVal.Length - inVal.Length;
 					}
 					else{
-						pos += ind2+1;
+						pos = ind2+1;
 					}
 				}
 				if(EncodingHelper.IsAscii(val)){

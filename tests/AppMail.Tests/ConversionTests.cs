@@ -44,9 +44,11 @@ namespace AppMail.Tests
 		public void ToMailStoreRebuildsFoldersWithAtMost30ItemsAndSplitsBySize ()
 		{
 			string store = TestStore.Write (Path.Combine (dir, "in.xml"), 31, "Inbox");
-			TestStore.Write (Path.Combine (dir, "big.xml"), 0, "Big");
+			// The folder name carries a text that CleanFolderPath removes: every part gets the cleaned chain.
+			string big = "Big" + StringTable.GetString531 ();
+			TestStore.Write (Path.Combine (dir, "big.xml"), 0, big);
 			for (int i = 0; i < 6; i++)
-				TestStore.Add (Path.Combine (dir, "big.xml"), "Big", "message", "IPM.Note", "big " + i,
+				TestStore.Add (Path.Combine (dir, "big.xml"), big, "message", "IPM.Note", "big " + i,
 					new XElement ("attachment", new XAttribute ("name", "a.bin"), Convert.ToBase64String (new byte[300000])));
 
 			string[] whole = Directory.GetFiles (Run (store, StringTable.GetString2 ()));
@@ -129,9 +131,12 @@ namespace AppMail.Tests
 			string store = TestStore.Write (Path.Combine (dir, "in.xml"), 0, "Contacts", "Calendar");
 			var name = new XElement ("NameInfo", new XAttribute ("GivenName", "Ann"), new XAttribute ("Surname", "Lee"));
 			TestStore.Add (store, "Contacts", "contact", "IPM.Other", "other class", name);
+			// Of the matching class but not a contact: it fails and the folder goes on.
+			TestStore.Add (store, "Contacts", "message", StringTable.GetString514 (), "wrong kind");
 			TestStore.Add (store, "Contacts", "contact", StringTable.GetString514 (), "contact", name);
 			var start = new XElement ("start", "2024-05-01T09:00:00Z");
 			TestStore.Add (store, "Calendar", "appointment", "IPM.Other", "other class", start);
+			TestStore.Add (store, "Calendar", "message", StringTable.GetString521 (), "wrong kind");
 			TestStore.Add (store, "Calendar", "appointment", StringTable.GetString521 (), "meeting", start, new XElement ("end", "2024-05-01T10:00:00Z"));
 
 			foreach (var job in new[] { (StringTable.GetString83 (), "Contacts", "FN:Ann Lee"), (StringTable.GetString520 (), "Calendar", "DTSTART:20240501T090000Z") }) {

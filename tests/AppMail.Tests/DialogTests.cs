@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using App.Mail;
 using Localization;
 using Xunit;
@@ -81,12 +84,23 @@ namespace AppMail.Tests
 				.Where (d => Directory.GetDirectories (d).Length == 0).Select (d => Directory.GetFiles (d).Length).ToArray ();
 		}
 
+		// The status the run ends on (completed, cancelled or failed), once the GTK loop has shown it.
+		static string FinalStatus (ConvertProgressDialog dialog)
+		{
+			Gtk.Label status = Find<Gtk.Label> (dialog, StringTable.GetString576 ());
+			string[] final = { StringTable.GetString484 (), StringTable.GetString485 (), StringTable.GetString486 () };
+			for (DateTime end = DateTime.Now.AddSeconds (5); !final.Contains (status.Text) && DateTime.Now < end;)
+				Gtk.Application.RunIteration (false);
+			return status.Text;
+		}
+
 		[Fact]
 		public void AfterTheRunTheSameButtonClosesTheDialog ()
 		{
 			string output = Path.Combine (TempDir (), "out");
 			ConvertProgressDialog dialog = Convert (output);
 			Assert.Equal (Enumerable.Repeat (30, 4), Counts (output));
+			Assert.Equal (StringTable.GetString486 (), FinalStatus (dialog));
 			GLib.Timeout.Add (10, () => {
 				Find<Gtk.Button> (dialog, StringTable.GetString579 ()).Click ();
 				return false;
@@ -106,8 +120,38 @@ namespace AppMail.Tests
 		public void CancelStopsTheConversionBeforeAllItemsAreWritten ()
 		{
 			string output = Path.Combine (TempDir (), "out");
-			Convert (output, StringTable.GetString579 ()).Destroy ();
+			ConvertProgressDialog dialog = Convert (output, StringTable.GetString579 ());
 			Assert.InRange (Counts (output).Sum (), 1, 119);
+			Assert.Equal (StringTable.GetString484 (), FinalStatus (dialog));
+			dialog.Destroy ();
+		}
+
+		[Fact]
+		public void ARunThatCannotWriteItsTargetEndsAsFailed ()
+		{
+			string store = TestStore.Write (Path.Combine (TempDir (), "store.pst"), 1, "Inbox");
+			ConvertProgressDialog dialog = TestStore.Convert (store, StringTable.GetString2 (), Path.Combine (TempDir (), "missing", "out"));
+			Assert.Equal (StringTable.GetString485 (), FinalStatus (dialog));
+			dialog.Destroy ();
+		}
+
+		[Fact]
+		public void ALongStatusShowsItsFirst100Characters ()
+		{
+			string store = TestStore.Write (Path.Combine (TempDir (), "store.pst"), 0, "Inbox");
+			for (int i = 0; i < 30; i++)
+				TestStore.Add (store, "Inbox", "message", "IPM.Note", i + new string ('x', 150));
+			var shown = new List<string> ();
+			ConvertProgressDialog dialog = null;
+			uint sampler = GLib.Timeout.Add (1, () => {
+				if (dialog != null)
+					shown.Add (Find<Gtk.Label> (dialog, StringTable.GetString576 ()).Text);
+				return true;
+			});
+			TestStore.Convert (store, StringTable.GetString80 (), Path.Combine (TempDir (), "out"), d => dialog = d);
+			GLib.Source.Remove (sampler);
+			Assert.Contains (shown, text => text.Length == 100 && text.StartsWith (StringTable.GetString24 ()));
+			dialog.Destroy ();
 		}
 
 		[Fact]
@@ -168,6 +212,41 @@ namespace AppMail.Tests
 			Assert.Equal ((int)Gtk.ResponseType.DeleteEvent, response);
 			Assert.True (dialog.Succeeded);
 			Assert.True (dialog.ImapClient.ExistFolder (dialog.Folders.First ().Name));
+			dialog.Destroy ();
+		}
+
+		[Fact]
+		public void ImapOkKeepsTheDialogDrawingWhileTheServerIsSlowAndShowsItsFailure ()
+		{
+			// A server that accepts the connection, says nothing and hangs up after a second.
+			var listener = new TcpListener (IPAddress.Loopback, 0);
+			listener.Start ();
+			bool hungUp = false;
+			new Thread (() => {
+				using (listener.AcceptTcpClient ())
+					Thread.Sleep (1000);
+				listener.Stop ();
+				hungUp = true;
+			}).Start ();
+			ImapSettingsDialog dialog = ImapDialog ();
+			Find<Gtk.Entry> (dialog, StringTable.GetString654 ()).Text = ((IPEndPoint)listener.LocalEndpoint).Port.ToString ();
+			bool waiting = false;
+			int ticks = 0;
+			// Counts the GTK loop's turns while the click waits on the silent server.
+			uint ticker = GLib.Timeout.Add (10, () => {
+				if (waiting && !hungUp)
+					ticks++;
+				return true;
+			});
+			List<string> messages = Answering (dialog, () => {
+				waiting = true;
+				Find<Gtk.Button> (dialog, StringTable.GetString658 ()).Click ();
+				waiting = false;
+			});
+			GLib.Source.Remove (ticker);
+			Assert.True (ticks > 0);
+			Assert.StartsWith (StringTable.GetString639 (), messages.Single ());
+			Assert.False (dialog.Succeeded);
 			dialog.Destroy ();
 		}
 

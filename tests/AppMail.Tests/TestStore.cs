@@ -17,7 +17,6 @@ namespace AppMail.Tests
 	using System.Collections.Generic;
 	using System.IO;
 	using System.Linq;
-	using System.Threading;
 	using System.Xml.Linq;
 	using App.Mail;
 	using Aspose.Email.Storage.Pst;
@@ -74,29 +73,8 @@ namespace AppMail.Tests
 				Documents = new List<StorageDocument> { document }
 			};
 			setup?.Invoke (dialog);
-			// gtk-sharp 2 sets no SynchronizationContext, so the worker's completion would touch the
-			// widgets from a pool thread while StartConversion's loop does too (it crashes GTK now
-			// and then). Here completion is posted to the GLib loop that StartConversion pumps, at
-			// default priority: an idle source would starve behind the loop's redraws.
-			SynchronizationContext previous = SynchronizationContext.Current;
-			SynchronizationContext.SetSynchronizationContext (new GLibContext ());
-			try {
-				dialog.StartConversion ();
-			} finally {
-				SynchronizationContext.SetSynchronizationContext (previous);
-			}
+			dialog.StartConversion ();
 			return dialog;
-		}
-
-		class GLibContext : SynchronizationContext
-		{
-			public override void Post (SendOrPostCallback callback, object state)
-			{
-				GLib.Timeout.Add (0, () => {
-					callback (state);
-					return false;
-				});
-			}
 		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for Aspose.Email's MboxrdStorageWriter: writes messages to an mbox file in the
 // mboxrd form (a "From " separator line per message, and any line of the message matching
-// ">*From " quoted with one more ">"). Each message is written through to the file at once, as
-// the product never disposes the writer it opens for a folder.
+// ">*From " quoted with one more ">"). The file stays open from the constructor on, and what is
+// written is complete on disk only once the writer is disposed.
 namespace Aspose.Email.Storage.Mbox
 {
 	using System;
@@ -15,14 +15,12 @@ namespace Aspose.Email.Storage.Mbox
 	public class MboxrdStorageWriter : IDisposable
 	{
 		static readonly Regex FromLine = new Regex ("^>*From ", RegexOptions.Multiline);
-		readonly string path;
+		readonly StreamWriter writer;
 
 		// With append false an existing file is replaced; with true new messages go after it.
 		public MboxrdStorageWriter (string path, bool append)
 		{
-			this.path = path;
-			if (!append || !File.Exists (path))
-				File.WriteAllBytes (path, new byte[0]);
+			writer = new StreamWriter (path, append, new UTF8Encoding (false));
 		}
 
 		public void WriteMessage (MailMessage message)
@@ -41,11 +39,12 @@ namespace Aspose.Email.Storage.Mbox
 			string sender = mime.From.Mailboxes.Select (m => m.Address).FirstOrDefault ();
 			string date = mime.Date.UtcDateTime.ToString ("ddd MMM d HH:mm:ss yyyy", CultureInfo.InvariantCulture);
 			string separator = "From " + (string.IsNullOrEmpty (sender) ? "MAILER-DAEMON" : sender) + " " + date + "\n";
-			File.AppendAllText (path, separator + text + "\n", new UTF8Encoding (false));
+			writer.Write (separator + text + "\n");
 		}
 
 		public void Dispose ()
 		{
+			writer.Dispose ();
 		}
 	}
 }
