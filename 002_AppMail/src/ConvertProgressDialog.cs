@@ -2362,9 +2362,8 @@ namespace App.Mail
 								}
 							}
 						}
-						catch (Exception ex)
+						catch
 						{
-							error = ex;
 						}
 					}
 				}
