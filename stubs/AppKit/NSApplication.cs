@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Mac's AppKit: macOS is a host that can't be had here. Init only lets
-// the start in 001_part run on; GTK does the windowing.
+// the start in Main run on; GTK does the windowing.
 namespace AppKit
 {
 	public static class NSApplication
