@@ -5,10 +5,10 @@ namespace App.Mail
 		Alpha = 1,
 		Beta = 2,
 		Gamma = 3,
-		Delta = 4,
-		Epsilon = 5,
-		Wide = 30,
-		Extended = 40,
+		QuotedPrintable = 4,
+		Base64 = 5,
+		NotSpecified = 30,
+		Unknown = 40,
 	}
 	/// <summary>
 	/// Several values contain others' bits, e.g. FlagI 288 = FlagJ 256 | FlagF 32, so test
@@ -16,9 +16,9 @@ namespace App.Mail
 	/// </summary>
 	public enum ItemFlags
 	{
-		FlagA = 1,
-		FlagB = 3,
-		FlagC = 5,
+		Text = 1,
+		TextPlain = 3,
+		TextHtml = 5,
 		FlagD = 9,
 		FlagE = 17,
 		FlagF = 32,
@@ -36,15 +36,15 @@ namespace App.Mail
 		FlagR = 139264,
 		FlagS = 270336,
 		FlagT = 532480,
-		FlagU = 1048576,
+		Multipart = 1048576,
 		FlagV = 2097152,
 	}
 	public enum ModeKind
 	{
-		Idle = 0,
-		Busy = 1,
-		Wide = 30,
-		Extended = 40,
+		Attachment = 0,
+		Inline = 1,
+		NotSpecified = 30,
+		Unknown = 40,
 	}
 	public enum Stage
 	{

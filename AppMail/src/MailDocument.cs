@@ -19,9 +19,9 @@ namespace App.Mail
 
 		public MailDocument() {
 			this.root = new MessageNode();
-			this.root.ja(CardUtility.NewUid());
-			this.root.ip(DateTime.Now);
-			this.root.ir(StringTable.GetString228());
+			this.root.SetMessageId(CardUtility.NewUid());
+			this.root.SetDate(DateTime.Now);
+			this.root.SetMimeVersion(StringTable.GetString228());
 		}
 
 		/// <summary>
@@ -121,7 +121,7 @@ namespace App.Mail
 		/// </summary>
 		public static MailDocument LoadFromStream(Stream stream) {
 			MailDocument document = new MailDocument();
-			document.Root.ip(stream, null);
+			document.Root.LoadFromStream(stream, null);
 			return document;
 		}
 
@@ -152,7 +152,7 @@ namespace App.Mail
 		}
 
 		public void WriteTo(Stream stream) {
-			this.root.ip(stream);
+			this.root.WriteTo(stream);
 		}
 
 		/// <summary>
@@ -162,8 +162,8 @@ namespace App.Mail
 			if (list != null) {
 				foreach (MessageNode node in list) {
 					nodes.Add(node);
-					if (node.it().jw() > 0) {
-						this.CollectNodes(node.it(), nodes);
+					if (node.GetParts().GetCount() > 0) {
+						this.CollectNodes(node.GetParts(), nodes);
 					}
 				}
 			}
@@ -176,14 +176,14 @@ namespace App.Mail
 		}
 
 		/// <summary>
-		/// Keeps only nodes whose mode is Idle or Busy (attachment or inline); rebuilds the whole node list on each
-		/// read.
+		/// Keeps only nodes whose disposition is Attachment or Inline; rebuilds the whole node list on
+		/// each read.
 		/// </summary>
 		public MessageNode[] ExportableNodes {
 			get {
 				ArrayList arrayList = new ArrayList();
 				foreach (MessageNode node in this.AllNodes) {
-					if (node.iy() == ModeKind.Idle || node.iy() == ModeKind.Busy) {
+					if (node.GetContentDisposition() == ModeKind.Attachment || node.GetContentDisposition() == ModeKind.Inline) {
 						arrayList.Add(node);
 					}
 				}
@@ -198,20 +198,20 @@ namespace App.Mail
 			get {
 				ArrayList arrayList = new ArrayList();
 				arrayList.Add(this.root);
-				this.CollectNodes(this.root.it(), arrayList);
+				this.CollectNodes(this.root.GetParts(), arrayList);
 				return (MessageNode[])arrayList.ToArray(typeof(MessageNode));
 			}
 		}
 
 		/// <summary>
-		/// Returns the first plain-text (FlagB) node in depth-first order, or null when there is
+		/// Returns the first plain-text (TextPlain) node in depth-first order, or null when there is
 		/// none.
 		/// </summary>
 		public string Title {
 			get {
 				foreach (MessageNode node in this.AllNodes) {
-					if (node.iv() == ItemFlags.FlagB) {
-						return node.jq();
+					if (node.GetContentType() == ItemFlags.TextPlain) {
+						return node.GetBodyText();
 					}
 				}
 				return null;
@@ -219,14 +219,14 @@ namespace App.Mail
 		}
 
 		/// <summary>
-		/// Returns the first HTML (FlagC) node in depth-first order, or null when there is
+		/// Returns the first HTML (TextHtml) node in depth-first order, or null when there is
 		/// none.
 		/// </summary>
 		public string Subject {
 			get {
 				foreach (MessageNode node in this.AllNodes) {
-					if (node.iv() == ItemFlags.FlagC) {
-						return node.jq();
+					if (node.GetContentType() == ItemFlags.TextHtml) {
+						return node.GetBodyText();
 					}
 				}
 				return null;

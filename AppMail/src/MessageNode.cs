@@ -30,7 +30,7 @@ namespace App.Mail
 		/// Sets message id line.
 		/// </summary>
 		/// <param name="id">Message id.</param>
-		public void ja(string id)
+		public void SetMessageId(string id)
 		{
 			SetLine(StringTable.GetString321(),id);
 		}
@@ -39,7 +39,7 @@ namespace App.Mail
 		/// Sets date line.
 		/// </summary>
 		/// <param name="date">Date.</param>
-		public void ip(DateTime date)
+		public void SetDate(DateTime date)
 		{
 			SetLine(StringTable.GetString322(),CardUtility.FormatDate(date));
 		}
@@ -48,7 +48,7 @@ namespace App.Mail
 		/// Sets MIME version line.
 		/// </summary>
 		/// <param name="version">Version.</param>
-		public void ir(string version)
+		public void SetMimeVersion(string version)
 		{
 			SetLine(StringTable.GetString323(),version);
 		}
@@ -59,7 +59,7 @@ namespace App.Mail
 		/// <param name="strm">Stream to read, from its current position.</param>
 		/// <param name="boundary">Boundary of parent entity or null if entity runs to the end of stream.</param>
 		/// <returns>Returns true if the entity ended on a boundary line of the parent and another part follows.</returns>
-		public bool ip(Stream strm,string boundary)
+		public bool LoadFromStream(Stream strm,string boundary)
 		{
 			// Existing lines, body and parts are dropped; reading replaces them.
 			m_pHeaders.LoadFromStream(strm);
@@ -79,7 +79,7 @@ namespace App.Mail
 			bool next = ReadToBoundary(reader,ownBoundary,null);
 			while(next){
 				MessageNode part = new MessageNode();
-				next = part.ip(strm,ownBoundary);
+				next = part.LoadFromStream(strm,ownBoundary);
 				m_pChildren.Add(part);
 			}
 			// Text after the closing boundary line, up to the parent's boundary line, is not kept.
@@ -90,7 +90,7 @@ namespace App.Mail
 		/// Writes entity to stream.
 		/// </summary>
 		/// <param name="strm">Stream where to write.</param>
-		public void ip(Stream strm)
+		public void WriteTo(Stream strm)
 		{
 			WriteText(strm,m_pHeaders.Serialize(null) + StringTable.GetString250());
 
@@ -103,7 +103,7 @@ namespace App.Mail
 
 			foreach(MessageNode part in m_pChildren){
 				WriteText(strm,StringTable.GetString329() + boundary + StringTable.GetString250());
-				part.ip(strm);
+				part.WriteTo(strm);
 				WriteText(strm,StringTable.GetString250());
 			}
 			WriteText(strm,StringTable.GetString329() + boundary + StringTable.GetString329() + StringTable.GetString250());
@@ -113,7 +113,7 @@ namespace App.Mail
 		/// Gets parts of multipart entity.
 		/// </summary>
 		/// <returns>Returns parts; empty for a single part entity.</returns>
-		public MessageNodeList it()
+		public MessageNodeList GetParts()
 		{
 			return m_pChildren;
 		}
@@ -121,44 +121,44 @@ namespace App.Mail
 		/// <summary>
 		/// Gets content disposition.
 		/// </summary>
-		/// <returns>Returns Idle for attachment, Busy for inline, Wide when the line is missing and Extended for any other value.</returns>
-		public ModeKind iy()
+		/// <returns>Returns Attachment, Inline, NotSpecified when the line is missing and Unknown for any other value.</returns>
+		public ModeKind GetContentDisposition()
 		{
 			ContentLine line = FindLine(StringTable.GetString326());
 			if(line == null){
-				return ModeKind.Wide;
+				return ModeKind.NotSpecified;
 			}
 			string val = new PropertyValue(line).PrimaryValue.Trim().ToLower();
 			if(val == StringTable.GetString336()){
-				return ModeKind.Idle;
+				return ModeKind.Attachment;
 			}
 			if(val == StringTable.GetString337()){
-				return ModeKind.Busy;
+				return ModeKind.Inline;
 			}
-			return ModeKind.Extended;
+			return ModeKind.Unknown;
 		}
 
 		/// <summary>
 		/// Gets content type.
 		/// </summary>
-		/// <returns>Returns FlagB for plain text (also when the line is missing), FlagC for HTML, else the flag of the
+		/// <returns>Returns TextPlain (also when the line is missing), TextHtml, else the flag of the
 		/// media type group; an unknown type gives FlagN.</returns>
-		public ItemFlags iv()
+		public ItemFlags GetContentType()
 		{
 			ContentLine line = FindLine(StringTable.GetString324());
 			if(line == null){
-				return ItemFlags.FlagB;
+				return ItemFlags.TextPlain;
 			}
 			// Whole types are checked before type groups, so a known subtype wins over its group.
 			string val = new PropertyValue(line).PrimaryValue.Trim().ToLower();
 			if(val == StringTable.GetString338()){
-				return ItemFlags.FlagB;
+				return ItemFlags.TextPlain;
 			}
 			if(val == StringTable.GetString339()){
-				return ItemFlags.FlagC;
+				return ItemFlags.TextHtml;
 			}
 			if(val.StartsWith(StringTable.GetString340())){
-				return ItemFlags.FlagA;
+				return ItemFlags.Text;
 			}
 			if(val.StartsWith(StringTable.GetString341())){
 				return ItemFlags.FlagF;
@@ -170,7 +170,7 @@ namespace App.Mail
 				return ItemFlags.FlagL;
 			}
 			if(val.StartsWith(StringTable.GetString344())){
-				return ItemFlags.FlagU;
+				return ItemFlags.Multipart;
 			}
 			if(val.StartsWith(StringTable.GetString345())){
 				return ItemFlags.FlagV;
@@ -182,7 +182,7 @@ namespace App.Mail
 		/// Gets body as text.
 		/// </summary>
 		/// <returns>Returns body decoded by its transfer encoding and charset.</returns>
-		public string jq()
+		public string GetBodyText()
 		{
 			string charset = GetParameter(StringTable.GetString328());
 			// Without a charset the system default code page is used, as LineReader does.
@@ -237,7 +237,7 @@ namespace App.Mail
 		/// </summary>
 		private string GetBoundary()
 		{
-			if((iv() & ItemFlags.FlagU) == ItemFlags.FlagU){
+			if((GetContentType() & ItemFlags.Multipart) == ItemFlags.Multipart){
 				return GetParameter(StringTable.GetString327());
 			}
 			return null;
@@ -246,12 +246,12 @@ namespace App.Mail
 		/// <summary>
 		/// Gets content transfer encoding.
 		/// </summary>
-		/// <returns>Returns Alpha to Epsilon for the known encodings, Wide when the line is missing and Extended for any other value.</returns>
+		/// <returns>Returns Alpha to Base64 for the known encodings, NotSpecified when the line is missing and Unknown for any other value.</returns>
 		private ItemKind GetTransferEncoding()
 		{
 			ContentLine line = FindLine(StringTable.GetString325());
 			if(line == null){
-				return ItemKind.Wide;
+				return ItemKind.NotSpecified;
 			}
 			string val = line.Value.Trim().ToLower();
 			if(val == StringTable.GetString330()){
@@ -264,12 +264,12 @@ namespace App.Mail
 				return ItemKind.Gamma;
 			}
 			if(val == StringTable.GetString334()){
-				return ItemKind.Delta;
+				return ItemKind.QuotedPrintable;
 			}
 			if(val == StringTable.GetString335()){
-				return ItemKind.Epsilon;
+				return ItemKind.Base64;
 			}
-			return ItemKind.Extended;
+			return ItemKind.Unknown;
 		}
 
 		/// <summary>
@@ -278,10 +278,10 @@ namespace App.Mail
 		private byte[] DecodeBody(byte[] data)
 		{
 			ItemKind encoding = GetTransferEncoding();
-			if(encoding == ItemKind.Epsilon){
+			if(encoding == ItemKind.Base64){
 				return EncodingHelper.DecodeBase64(data);
 			}
-			if(encoding == ItemKind.Delta){
+			if(encoding == ItemKind.QuotedPrintable){
 				return EncodingHelper.DecodeQuotedPrintable(data,true);
 			}
 			return data;
@@ -293,10 +293,10 @@ namespace App.Mail
 		private byte[] EncodeBody(byte[] data)
 		{
 			ItemKind encoding = GetTransferEncoding();
-			if(encoding == ItemKind.Epsilon){
+			if(encoding == ItemKind.Base64){
 				return EncodingHelper.EncodeBase64(data);
 			}
-			if(encoding == ItemKind.Delta){
+			if(encoding == ItemKind.QuotedPrintable){
 				return EncodingHelper.EncodeQuotedPrintable(data);
 			}
 			return data;
@@ -377,7 +377,7 @@ namespace App.Mail
 		/// <summary>
 		/// Gets count of parts in collection.
 		/// </summary>
-		public int jw()
+		public int GetCount()
 		{
 			return list.Count;
 		}

@@ -77,8 +77,8 @@ namespace AppMail.Tests
 			Assert.Equal ("a=bc\r\nd", doc.Title);
 			Assert.Equal ("\u00e9\u00e8", doc.Subject);
 			Assert.Equal (5, all.Length);
-			Assert.Equal (2, all[1].it ().jw ());
-			Assert.Equal ("raw", all[4].jq ());
+			Assert.Equal (2, all[1].GetParts ().GetCount ());
+			Assert.Equal ("raw", all[4].GetBodyText ());
 			Assert.Equal (new[] { all[3], all[4] }, doc.ExportableNodes);
 		}
 
