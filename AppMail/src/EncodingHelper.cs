@@ -316,10 +316,9 @@ namespace App.Mail
         /// <param name="chrset">Charset of text.</param>
         /// <param name="data">Encoded text.</param>
         /// <returns>Returns decoded text.</returns>
-        public static string EncodeQuotedPrintableText(Encoding chrset,string data)
+        public static string DecodeQEncodedText(Encoding chrset,string data)
         {
-			// Despite its name, this decodes Q text: the replacement turns underscores into spaces
-			// before the quoted-printable decode.
+			// The replacement turns underscores into spaces before the quoted-printable decode.
 			return DecodeText(chrset,Encoding.ASCII.GetBytes(data.Replace(StringTable.GetString363(),StringTable.GetString60())),true);
         }
 
@@ -355,7 +354,7 @@ namespace App.Mail
                                 Encoding chrset = Encoding.GetEncoding(parts[0]);
                                 // Any encoding other than the Q name is treated as Base64.
                                 if(parts[1].ToLower() == StringTable.GetString469()){
-                                    retVal.Append(EncodeQuotedPrintableText(chrset,parts[2]));
+                                    retVal.Append(DecodeQEncodedText(chrset,parts[2]));
                                 }
                                 else{
                                     retVal.Append(chrset.GetString(DecodeBase64(Encoding.Default.GetBytes(parts[2]))));
@@ -422,10 +421,9 @@ namespace App.Mail
         /// <returns>Returns true if string is ASCII otherwise false.</returns>
         public static bool IsAscii(string text)
         {
-            string str = text;
-            for(int i=0;i<str.Length;i++){
+            for(int i=0;i<text.Length;i++){
                 // Only characters 0 through 127 count as ASCII. A null text throws.
-                if(str[i] > 127){
+                if(text[i] > 127){
                     return false;
                 }
             }

@@ -187,10 +187,9 @@ namespace App.Mail
 			System.Text.StringBuilder builder = new System.Text.StringBuilder();
 			bool inQuotes = false;
 			string[] result;
-			string source = text;
-			for (int i = 0; i < source.Length; i++)
+			for (int i = 0; i < text.Length; i++)
 			{
-				char current = source[i];
+				char current = text[i];
 				if (current == '"')
 				{
 					inQuotes = !inQuotes;
@@ -219,7 +218,6 @@ namespace App.Mail
 		/// </summary>
 		public static int IndexOfUnquoted(string text, char separator)
 		{
-			int notFound = -1;
 			bool inQuotes = false;
 			for (int i = 0; i < text.Length; i++)
 			{
@@ -233,7 +231,7 @@ namespace App.Mail
 					return i;
 				}
 			}
-			return notFound;
+			return -1;
 		}
 
 		/// <summary>

@@ -9,8 +9,8 @@ namespace App.Mail
 	/// </summary>
 	public class NamedAddress : CardNode
 	{
-		private string m_GroupName = StringTable.GetString3();
-		private string m_Mailboxes = StringTable.GetString3();
+		private string m_DisplayName = StringTable.GetString3();
+		private string m_Address = StringTable.GetString3();
 
 		/// <summary>
 		/// Default constructor
@@ -20,52 +20,52 @@ namespace App.Mail
 		/// <summary>
 		/// Default constructor
 		/// </summary>
-		/// <param name="name">Address.</param>
-		public NamedAddress(string name) : base(true)
+		/// <param name="address">Address.</param>
+		public NamedAddress(string address) : base(true)
 		{			
-			m_Mailboxes = name;
+			m_Address = address;
 		}
 
 		/// <summary>
 		/// Default constructor
 		/// </summary>
-		/// <param name="groupName">Display name.</param>
-		/// <param name="mailboxes">Address.</param>
-		public NamedAddress(string groupName,string mailboxes) : base(true)
+		/// <param name="displayName">Display name.</param>
+		/// <param name="address">Address.</param>
+		public NamedAddress(string displayName,string address) : base(true)
 		{
-			m_GroupName = groupName;
-			m_Mailboxes = mailboxes;
+			m_DisplayName = displayName;
+			m_Address = address;
 		}
 
 		/// <summary>
 		/// Parses address from address string.
 		/// </summary>
-		/// <param name="group">Address string.</param>
+		/// <param name="text">Address string.</param>
 		/// <returns>Returns address.</returns>
-		public static NamedAddress Parse(string group)
+		public static NamedAddress Parse(string text)
 		{			
-			group = group.Trim();
+			text = text.Trim();
 
-            string groupName = StringTable.GetString3();
-			string mailboxes = group;
-			if(group.IndexOf(StringTable.GetString262()) > -1 && group.IndexOf(StringTable.GetString264()) > -1){
-				groupName = StringUtil.Unquote(group.Substring(0,group.IndexOf(StringTable.GetString262())));					
+            string displayName = StringTable.GetString3();
+			string address = text;
+			if(text.IndexOf(StringTable.GetString262()) > -1 && text.IndexOf(StringTable.GetString264()) > -1){
+				displayName = StringUtil.Unquote(text.Substring(0,text.IndexOf(StringTable.GetString262())));					
 				
                 // Assumes the closing delimiter is the last character; any trailing text is cut
                 // one character short instead.
-                mailboxes = group.Substring(group.IndexOf(StringTable.GetString262())+1,group.Length-group.IndexOf(StringTable.GetString262())-2);
+                address = text.Substring(text.IndexOf(StringTable.GetString262())+1,text.Length-text.IndexOf(StringTable.GetString262())-2);
             }
 			else{								
-				if(group.StartsWith(StringTable.GetString364())){
-                    int closeBraket = group.IndexOf(StringTable.GetString364());
-					if(closeBraket > -1 && group.LastIndexOf(StringTable.GetString364()) > closeBraket){
-						groupName = group.Substring(closeBraket+1,group.LastIndexOf(StringTable.GetString364()) - closeBraket-1).Trim();
+				if(text.StartsWith(StringTable.GetString364())){
+                    int closeBraket = text.IndexOf(StringTable.GetString364());
+					if(closeBraket > -1 && text.LastIndexOf(StringTable.GetString364()) > closeBraket){
+						displayName = text.Substring(closeBraket+1,text.LastIndexOf(StringTable.GetString364()) - closeBraket-1).Trim();
 					}
-					mailboxes = group.Substring((group.LastIndexOf(StringTable.GetString364())+1)).Trim();
+					address = text.Substring((text.LastIndexOf(StringTable.GetString364())+1)).Trim();
 				}
-				mailboxes = mailboxes.Replace(StringTable.GetString262(),StringTable.GetString3()).Replace(StringTable.GetString264(),StringTable.GetString3()).Trim();				
+				address = address.Replace(StringTable.GetString262(),StringTable.GetString3()).Replace(StringTable.GetString264(),StringTable.GetString3()).Trim();				
 			}
-            return new NamedAddress(groupName,mailboxes);
+            return new NamedAddress(displayName,address);
 		}		
 
 		/// <summary>
@@ -106,8 +106,8 @@ namespace App.Mail
 		/// </summary>
 		public string DisplayName
 		{
-			get{ return m_GroupName; }
-			set{ m_GroupName = value;NotifyParent(); }
+			get{ return m_DisplayName; }
+			set{ m_DisplayName = value;NotifyParent(); }
 		}
 
 		/// <summary>
@@ -116,7 +116,7 @@ namespace App.Mail
 		/// <exception cref="Exception">Is raised when address isn't ASCII.</exception>
 		public string Address
 		{
-			get{ return m_Mailboxes; }
+			get{ return m_Address; }
 			set{				
 				// The address must be ASCII; the constructors and Parse assign the field directly
 				// and skip this check.
@@ -124,7 +124,7 @@ namespace App.Mail
 					throw new Exception(StringTable.GetString681());
 				}
 
-				m_Mailboxes = value;
+				m_Address = value;
 				NotifyParent();
 			}
 		}

@@ -47,7 +47,7 @@ namespace AppMail.Tests
 			Assert.Equal ("ab\r\nc", Ascii (EncodingHelper.DecodeQuotedPrintable (Bytes ("a=\r\nb\r\nc"), true)));
 			Assert.Equal ("abc", EncodingHelper.DecodeText (Encoding.ASCII, Bytes ("a\r\nb=\r\nc"), false));
 			// Q text: the table's underscore entry stands for a space.
-			Assert.Equal ("a" + StringTable.GetString60 () + "b!", EncodingHelper.EncodeQuotedPrintableText (Encoding.ASCII, "a" + StringTable.GetString363 () + "b=21"));
+			Assert.Equal ("a" + StringTable.GetString60 () + "b!", EncodingHelper.DecodeQEncodedText (Encoding.ASCII, "a" + StringTable.GetString363 () + "b=21"));
 		}
 
 		[Fact]
