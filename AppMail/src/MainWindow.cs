@@ -35,7 +35,7 @@ namespace App.Mail
 		string logFileLocation = StringTable.GetString3 ();
 		string tempOutDir;
 		ImapFolderInfoCollection folders = null;
-		Gtk.TreeStore treeStoreImapFolders;
+		Gtk.TreeStore treeStoreFolders;
 		Gtk.ListStore listStore;
 		Gtk.TreeModelFilter filter;
 		System.IO.FileStream fs;
@@ -44,12 +44,12 @@ namespace App.Mail
 		int percent; //progrssbar update
 		public string outputPath;
 		public int itemCount;
-		bool isPathValid = false;
-		bool isPathValidFaulty = false;
+		bool dialogBusy = false;
+		bool connected = false;
 		int maxMemoryForEWS = 1024; //in MB
 		List<FolderEntry> objPstTreeFolders;
 		TreeIter treeiter;
-		int noOfCHildFoldersofSelectedNode = 0;
+		int contentCountOfSelectedNode = 0;
 		Gtk.UIManager UIManager1;
 		Gtk.Action BrowseAction;
 		Gtk.Action ConvertAction;
@@ -100,10 +100,10 @@ namespace App.Mail
 		Gtk.HBox hboxConvertType;
 		Gtk.Label lblConvertType;
 		Gtk.VSeparator vseparator2;
-		Gtk.ComboBox treeCombo;
-		Gtk.HBox vboxHORI;
+		Gtk.ComboBox comboConvertType;
+		Gtk.HBox hboxSplit;
 		Gtk.VSeparator vseparator3;
-		Gtk.CheckButton checkMaintainAccess_Case;
+		Gtk.CheckButton checkSplit;
 		Gtk.VSeparator vseparator4;
 		Gtk.Label lblMemoryLimit;
 		Gtk.Entry entphMemoryLimit;
@@ -142,13 +142,13 @@ namespace App.Mail
 			treeView_PSTFiles.HeadersClickable = true;
 		
 			//folder tree of the loaded files
-			Gtk.TreeViewColumn Imap_Folders = new Gtk.TreeViewColumn ();
-			Imap_Folders.Title = StringTable.GetString8 (); 
-			Gtk.CellRendererText treeView_Imap_Name = new Gtk.CellRendererText ();
-			Imap_Folders.PackStart (treeView_Imap_Name, true);
-			Imap_Folders.MinWidth = 170;
-			Imap_Folders.AddAttribute (treeView_Imap_Name, StringTable.GetString9 (), 2);
-			treeStoreImapFolders = new Gtk.TreeStore (typeof (bool), typeof (Gdk.Pixbuf), typeof (string));
+			Gtk.TreeViewColumn foldersColumn = new Gtk.TreeViewColumn ();
+			foldersColumn.Title = StringTable.GetString8 (); 
+			Gtk.CellRendererText folderNameCell = new Gtk.CellRendererText ();
+			foldersColumn.PackStart (folderNameCell, true);
+			foldersColumn.MinWidth = 170;
+			foldersColumn.AddAttribute (folderNameCell, StringTable.GetString9 (), 2);
+			treeStoreFolders = new Gtk.TreeStore (typeof (bool), typeof (Gdk.Pixbuf), typeof (string));
 
 			//add checkbox to treeView
 			Gtk.TreeViewColumn checkBox = new Gtk.TreeViewColumn ();
@@ -161,38 +161,38 @@ namespace App.Mail
 			//add column to treeview
 			treeView_PSTFiles.AppendColumn (checkBox);
 			treeView_PSTFiles.AppendColumn (StringTable.GetString12 (), new Gtk.CellRendererPixbuf (), StringTable.GetString13 (), 1);
-			treeView_PSTFiles.AppendColumn (Imap_Folders);
+			treeView_PSTFiles.AppendColumn (foldersColumn);
 
 			//set model to treeview
-			treeView_PSTFiles.Model = treeStoreImapFolders;
+			treeView_PSTFiles.Model = treeStoreFolders;
 			treeView_PSTFiles.ExpandAll ();
 			//message list of the selected folder
 			listStore = new Gtk.ListStore (typeof (string), typeof (string), typeof (string));
 
-			Gtk.TreeViewColumn FolderSubject = new Gtk.TreeViewColumn ();
-			FolderSubject.Title = StringTable.GetString14 (); //"From";
+			Gtk.TreeViewColumn fromColumn = new Gtk.TreeViewColumn ();
+			fromColumn.Title = StringTable.GetString14 (); //"From";
 			Gtk.CellRendererText FromNameCell = new Gtk.CellRendererText ();
-			FolderSubject.PackStart (FromNameCell, true);
-			FolderSubject.MinWidth = 150;
-			FolderSubject.AddAttribute (FromNameCell, StringTable.GetString9 (), 0);
+			fromColumn.PackStart (FromNameCell, true);
+			fromColumn.MinWidth = 150;
+			fromColumn.AddAttribute (FromNameCell, StringTable.GetString9 (), 0);
 
-			Gtk.TreeViewColumn FolderContent = new Gtk.TreeViewColumn ();
-			FolderContent.Title = StringTable.GetString15 (); //Subject";
-			FolderContent.MinWidth = 200;
+			Gtk.TreeViewColumn subjectColumn = new Gtk.TreeViewColumn ();
+			subjectColumn.Title = StringTable.GetString15 (); //Subject";
+			subjectColumn.MinWidth = 200;
 			Gtk.CellRendererText SubjectCell = new Gtk.CellRendererText ();
-			FolderContent.PackStart (SubjectCell, true);
-			FolderContent.AddAttribute (SubjectCell, StringTable.GetString9 (), 1);
+			subjectColumn.PackStart (SubjectCell, true);
+			subjectColumn.AddAttribute (SubjectCell, StringTable.GetString9 (), 1);
 		
-			Gtk.TreeViewColumn FolderTime = new Gtk.TreeViewColumn ();
-			FolderTime.Title = StringTable.GetString16 (); //"Date";
-			FolderTime.MinWidth = 100;
-			Gtk.CellRendererText red = new Gtk.CellRendererText ();
-			FolderTime.PackStart (red, true);
-			FolderTime.AddAttribute (red, StringTable.GetString9 (), 2);
+			Gtk.TreeViewColumn dateColumn = new Gtk.TreeViewColumn ();
+			dateColumn.Title = StringTable.GetString16 (); //"Date";
+			dateColumn.MinWidth = 100;
+			Gtk.CellRendererText dateCell = new Gtk.CellRendererText ();
+			dateColumn.PackStart (dateCell, true);
+			dateColumn.AddAttribute (dateCell, StringTable.GetString9 (), 2);
 
-			treeView_Folder.AppendColumn (FolderSubject);
-			treeView_Folder.AppendColumn (FolderContent);
-			treeView_Folder.AppendColumn (FolderTime);
+			treeView_Folder.AppendColumn (fromColumn);
+			treeView_Folder.AppendColumn (subjectColumn);
+			treeView_Folder.AppendColumn (dateColumn);
 
 			treeView_Folder.Model = listStore;
 		
@@ -200,10 +200,10 @@ namespace App.Mail
 			tempOutDir = System.IO.Path.GetTempPath () + StringTable.GetString17 ();
 			tempOutDir = tempOutDir.Replace (StringTable.GetString18 (), StringTable.GetString19 ());
 
-			this.ModifyBg (Gtk.StateType.Normal, new Gdk.Color ((byte)253, (byte)253, (byte)253));  
-			toolbar1.ModifyBg (Gtk.StateType.Normal, new Gdk.Color ((byte)253, (byte)253, (byte)253));  
-			menubar1.ModifyBg (Gtk.StateType.Normal, new Gdk.Color ((byte)235, (byte)168, (byte)91));  
-			tabVBox.ModifyBg (Gtk.StateType.Normal, new Gdk.Color ((byte)255, (byte)255, (byte)255));  
+			this.ModifyBg (Gtk.StateType.Normal, new Gdk.Color (253, 253, 253));  
+			toolbar1.ModifyBg (Gtk.StateType.Normal, new Gdk.Color (253, 253, 253));  
+			menubar1.ModifyBg (Gtk.StateType.Normal, new Gdk.Color (235, 168, 91));  
+			tabVBox.ModifyBg (Gtk.StateType.Normal, new Gdk.Color (255, 255, 255));  
 		}
 
 		void WorkerDoWork_UpdateNode (object sender, System.ComponentModel.DoWorkEventArgs ev)
@@ -216,7 +216,7 @@ namespace App.Mail
 			if (objPstTreeFolders != null) {
 				foreach (FolderEntry objData in objPstTreeFolders) {
 					if (objData.Iter.Equals (iter)) {
-						UpdateTreeUsingiTERATOR (objData.Info);
+						UpdateMessageList (objData.Info);
 						break;
 					}
 				}
@@ -225,12 +225,12 @@ namespace App.Mail
 
 
 		//update right folder details for selected node
-		void UpdateTreeUsingiTERATOR (FolderInfo folderinfo)
+		void UpdateMessageList (FolderInfo folderInfo)
 		{
 			listStore = new Gtk.ListStore (typeof (string), typeof (string), typeof (string));
-			if (pst != null && folderinfo != null) {
+			if (pst != null && folderInfo != null) {
 				try {
-					IEnumerable<MapiMessage> list = folderinfo.EnumerateMapiMessages ();
+					IEnumerable<MapiMessage> list = folderInfo.EnumerateMapiMessages ();
 					int counter = 0;
 					if (list != null) {
 						foreach (MapiMessage message in list) {
@@ -265,7 +265,7 @@ namespace App.Mail
 								}
 							}
 						}
-						noOfCHildFoldersofSelectedNode = (int)folderinfo.ContentCount;
+						contentCountOfSelectedNode = folderInfo.ContentCount;
 					}
 				} catch (Exception ex) {
 					System.Console.WriteLine (ex.Message);
@@ -299,12 +299,12 @@ namespace App.Mail
 			status = total_file;			
 		}
 
-		void ConvertCaselet (object sender, EventArgs e)
+		void OnConvertActivated (object sender, EventArgs e)
 		{
 			Microsoft.Exchange.WebServices.Data.ExchangeService service_src = null;
 			ImapClient client_src = null;
 
-			selectedConvertType = treeCombo.ActiveText.ToLower ();
+			selectedConvertType = comboConvertType.ActiveText.ToLower ();
 			if (pstFiles.Count == 0) {
 				ShowMessage (StringTable.GetString77 (), 1);
 				return;
@@ -328,34 +328,34 @@ namespace App.Mail
 						int response = dialog.Run ();
 						if (response == (int)ResponseType.Ok) {
 							ShowMessage (StringTable.GetString89 (), 1);
-							isPathValidFaulty = dialog.Succeeded;
+							connected = dialog.Succeeded;
 							service_src = dialog.Service;
-							isPathValid = dialog.Busy;
+							dialogBusy = dialog.Busy;
 
 						} else if (response == (int)ResponseType.Cancel) {
-							isPathValid = true;
-							isPathValidFaulty = false;
+							dialogBusy = true;
+							connected = false;
 							service_src = null;
-							isPathValid = false;
+							dialogBusy = false;
 						} else {
 							if (dialog.Succeeded) {
-								isPathValidFaulty = dialog.Succeeded;
+								connected = dialog.Succeeded;
 								service_src = dialog.Service;
-								isPathValid = dialog.Busy;
+								dialogBusy = dialog.Busy;
 							} else {
-								isPathValid = true;
-								isPathValidFaulty = false;
+								dialogBusy = true;
+								connected = false;
 								service_src = null;
-								isPathValid = false;
+								dialogBusy = false;
 							}
 						}
 						dialog.Destroy ();
 					}
 
 
-					if (isPathValid)
+					if (dialogBusy)
 						return;
-					if (!isPathValidFaulty) {
+					if (!connected) {
 						ShowMessage (StringTable.GetString90 (), 1);
 						return;
 					}
@@ -369,27 +369,27 @@ namespace App.Mail
 						dialog.SetPosition (Gtk.WindowPosition.CenterAlways);
 						int response = dialog.Run ();
 						if (response == (int)ResponseType.Ok) {
-							isPathValidFaulty = dialog.Succeeded;
+							connected = dialog.Succeeded;
 							client_src = dialog.ImapClient;
 							folders = dialog.Folders;
-							isPathValid = dialog.Busy;
+							dialogBusy = dialog.Busy;
 						} else if (response == (int)ResponseType.Cancel) {
-							isPathValid = true;
-							isPathValidFaulty = false;
+							dialogBusy = true;
+							connected = false;
 							client_src = null;
 							folders = null;	
-							isPathValid = dialog.Busy;
+							dialogBusy = dialog.Busy;
 						} else {
-							isPathValidFaulty = dialog.Succeeded;
+							connected = dialog.Succeeded;
 							client_src = dialog.ImapClient;
 							folders = dialog.Folders;
-							isPathValid = dialog.Busy;
+							dialogBusy = dialog.Busy;
 						}
 						dialog.Destroy ();
 					}
-					if (isPathValid)
+					if (dialogBusy)
 						return;
-					if (!isPathValidFaulty) {
+					if (!connected) {
 						ShowMessage (StringTable.GetString93 (), 1);
 						return;
 					}
@@ -403,7 +403,7 @@ namespace App.Mail
 				modal.OutputFormat = selectedConvertType;
 				modal.WorkingDirectory = tempOutDir;
 				modal.Edition = exportSignature;
-				modal.SplitOutput = checkMaintainAccess_Case.Active;
+				modal.SplitOutput = checkSplit.Active;
 				try {
 					modal.SplitSizeMB = int.Parse (entphMemoryLimit.Text);
 				} catch {
@@ -423,26 +423,25 @@ namespace App.Mail
 
 		void UpdateTreeList ()
 		{
-			treeStoreImapFolders = new Gtk.TreeStore (typeof (bool), typeof (Gdk.Pixbuf), typeof (string));
+			treeStoreFolders = new Gtk.TreeStore (typeof (bool), typeof (Gdk.Pixbuf), typeof (string));
 			TreeIter iterNext = new TreeIter ();  
-			iterNext = new TreeIter ();
 			// Each file keeps its own folder list; the tree's handlers look through all of them.
 			List<FolderEntry> allFolders = new List<FolderEntry> ();
 
 			if (pstFiles != null) {
 				foreach (StorageDocument fileInfoObj in pstFiles) {
-					iterNext = treeStoreImapFolders.AppendValues (true, IconLoader.LoadIcon (this, StringTable.GetString23 (), Gtk.IconSize.Menu), fileInfoObj.Title);
-					UpdateTreeSelectedNode (fileInfoObj, iterNext);
+					iterNext = treeStoreFolders.AppendValues (true, IconLoader.LoadIcon (this, StringTable.GetString23 (), Gtk.IconSize.Menu), fileInfoObj.Title);
+					AddFileRows (fileInfoObj, iterNext);
 					allFolders.AddRange (fileInfoObj.Folders);
 				}
 			}
 			objPstTreeFolders = allFolders;
-			treeView_PSTFiles.Model = treeStoreImapFolders;
+			treeView_PSTFiles.Model = treeStoreFolders;
 			TreePath treepath1 = PathFromIter (iterNext);
 			treeView_PSTFiles.ExpandRow (treepath1, false);
 		}
 
-		void UpdateTreeSelectedNode (PersonalStorage objPStorage, FolderInfo objFolder, TreeIter iter)
+		void AddFolderRows (PersonalStorage objPStorage, FolderInfo objFolder, TreeIter iter)
 		{
 			try {
 				foreach (FolderInfo fInfo in objFolder.GetSubFolders()) {
@@ -451,7 +450,7 @@ namespace App.Mail
 						if (fInfo.ContentCount > 0) {		
 							FolderName = FolderName + StringTable.GetString24 () + fInfo.ContentCount.ToString () + StringTable.GetString25 ();
 						}
-						TreeIter newFolderIter = treeStoreImapFolders.AppendValues (iter, true, IconLoader.LoadIcon (this, StringTable.GetString23 (), Gtk.IconSize.Menu), FolderName);
+						TreeIter newFolderIter = treeStoreFolders.AppendValues (iter, true, IconLoader.LoadIcon (this, StringTable.GetString23 (), Gtk.IconSize.Menu), FolderName);
 						FolderEntry objPstTreeData = new FolderEntry ();
 						objPstTreeData.Info = fInfo;
 						objPstTreeData.Name = fInfo.RetrieveFullPath ();
@@ -460,7 +459,7 @@ namespace App.Mail
 						objPstTreeData.Iter = newFolderIter;
 						objPstTreeFolders.Add (objPstTreeData);
 			
-						UpdateTreeSelectedNode (objPStorage, fInfo, newFolderIter);
+						AddFolderRows (objPStorage, fInfo, newFolderIter);
 					} catch (Exception) {
 					}	         
 				}
@@ -470,7 +469,7 @@ namespace App.Mail
 		}
 
 		//select or unselect subfolders 
-		void UpdateTreeSelectedNode (TreeIter iter, bool newValue)
+		void SetSubFoldersChecked (TreeIter iter, bool newValue)
 		{
 			if (objPstTreeFolders != null) {
 				foreach (FolderEntry objData in objPstTreeFolders) {
@@ -479,7 +478,7 @@ namespace App.Mail
 						if (objData.ParentIter.Equals (iter)) {
 							treeView_PSTFiles.Model.SetValue (objData.Iter, 0, newValue);
 							if (treeView_PSTFiles.Model.IterHasChild (objData.Iter)) {
-								UpdateTreeSelectedNode (objData.Iter, newValue);								
+								SetSubFoldersChecked (objData.Iter, newValue);								
 							}
 						}
 					} catch {
@@ -494,18 +493,18 @@ namespace App.Mail
 		protected virtual void OnTreeViewRowActivated (object sender, Gtk.RowActivatedArgs args)
 		{
 			TreeIter iter;
-			TreeView aa = (TreeView)sender;
-			if (aa.Model.GetIter (out iter, args.Path)) {
+			TreeView treeView = (TreeView)sender;
+			if (treeView.Model.GetIter (out iter, args.Path)) {
 				try {
-					if (aa.Model.GetValue (iter, 0).ToString () == StringTable.GetString26 ()) {
-						aa.Model.SetValue (iter, 0, false);
-						if (aa.Model.IterHasChild (iter)) {
-							UpdateTreeSelectedNode (iter, false);
+					if (treeView.Model.GetValue (iter, 0).ToString () == StringTable.GetString26 ()) {
+						treeView.Model.SetValue (iter, 0, false);
+						if (treeView.Model.IterHasChild (iter)) {
+							SetSubFoldersChecked (iter, false);
 						}
 					} else {
-						aa.Model.SetValue (iter, 0, true);
-						if (aa.Model.IterHasChild (iter)) {
-							UpdateTreeSelectedNode (iter, true);
+						treeView.Model.SetValue (iter, 0, true);
+						if (treeView.Model.IterHasChild (iter)) {
+							SetSubFoldersChecked (iter, true);
 						}
 					}
 				} catch (Exception ex) {
@@ -515,7 +514,7 @@ namespace App.Mail
 
 		}
 			
-		void UpdateTreeSelectedNode (StorageDocument fileInfoObj, TreeIter iter)
+		void AddFileRows (StorageDocument fileInfoObj, TreeIter iter)
 		{
 			objPstTreeFolders = new List<FolderEntry> ();  
 			if (File.Exists (fileInfoObj.Path)) {
@@ -529,7 +528,7 @@ namespace App.Mail
 						try {
 							if (pst.RootFolder.ContentCount > 0) {
 								try {
-									TreeIter newFolderIter = treeStoreImapFolders.AppendValues (iter, true, IconLoader.LoadIcon (this, StringTable.GetString23 (), Gtk.IconSize.Menu), pst.RootFolder.DisplayName);
+									TreeIter newFolderIter = treeStoreFolders.AppendValues (iter, true, IconLoader.LoadIcon (this, StringTable.GetString23 (), Gtk.IconSize.Menu), pst.RootFolder.DisplayName);
 									FolderEntry objPstTreeData = new FolderEntry ();
 									objPstTreeData.Info = pst.RootFolder;
 									objPstTreeData.Name = pst.RootFolder.RetrieveFullPath ();
@@ -540,7 +539,7 @@ namespace App.Mail
 								} catch {
 								}
 							}
-							UpdateTreeSelectedNode (pst, pst.RootFolder, iter);
+							AddFolderRows (pst, pst.RootFolder, iter);
 							
 						} catch {
 						}
@@ -744,7 +743,7 @@ namespace App.Mail
 			Gtk.FileChooserDialog fc = new Gtk.FileChooserDialog (StringTable.GetString63 (), null, FileChooserAction.Open);
 			fc.AddButton (Gtk.Stock.Cancel, Gtk.ResponseType.Cancel);
 			fc.AddButton (Gtk.Stock.Open, Gtk.ResponseType.Ok);
-			fc.DefaultResponse = (Gtk.ResponseType)Gtk.ResponseType.Ok;
+			fc.DefaultResponse = Gtk.ResponseType.Ok;
 			fc.SelectMultiple = false;
 			Gtk.FileFilter filter = new Gtk.FileFilter () {
 				Name = StringTable.GetString64 ()
@@ -814,7 +813,7 @@ namespace App.Mail
 			Gtk.FileChooserDialog fc = new Gtk.FileChooserDialog (StringTable.GetString69 (), null, Gtk.FileChooserAction.SelectFolder);
 			fc.AddButton (Gtk.Stock.Cancel, Gtk.ResponseType.Cancel);
 			fc.AddButton (Gtk.Stock.SelectAll, Gtk.ResponseType.Ok);
-			fc.DefaultResponse = (Gtk.ResponseType)Gtk.ResponseType.Ok;
+			fc.DefaultResponse = Gtk.ResponseType.Ok;
 			fc.SelectMultiple = false;
 
 			if (fc.Run () == (int)(Gtk.ResponseType.Ok)) {
@@ -936,7 +935,7 @@ namespace App.Mail
 			
 			fc.AddButton (Gtk.Stock.Cancel, Gtk.ResponseType.Cancel);
 			fc.AddButton (Gtk.Stock.Open, Gtk.ResponseType.Ok);
-			fc.DefaultResponse = (Gtk.ResponseType)Gtk.ResponseType.Ok;
+			fc.DefaultResponse = Gtk.ResponseType.Ok;
 			fc.SelectMultiple = false;
 			if (fc.Run () == (int)(Gtk.ResponseType.Ok)) {
 				exLPSPath.Text = fc.Filename;
@@ -945,9 +944,9 @@ namespace App.Mail
 			fc.Destroy ();
 		}
 
-		protected virtual void OnTreeComboChanged (object sender, EventArgs e)
+		protected virtual void OnConvertTypeChanged (object sender, EventArgs e)
 		{
-			selectedConvertType = treeCombo.ActiveText.ToLower ();
+			selectedConvertType = comboConvertType.ActiveText.ToLower ();
 			if (selectedConvertType == StringTable.GetString2 () || selectedConvertType == StringTable.GetString79 () || selectedConvertType == StringTable.GetString80 () || selectedConvertType == StringTable.GetString81 () || selectedConvertType == StringTable.GetString82 () || selectedConvertType == StringTable.GetString83 () || selectedConvertType == StringTable.GetString84 () || selectedConvertType == StringTable.GetString85 ()) {
 				hboxTarget.Sensitive = true;//user enter target path
 			} else {
@@ -955,9 +954,9 @@ namespace App.Mail
 			}
 		
 			if (selectedConvertType == StringTable.GetString2 ()) {
-				vboxHORI.Sensitive = true;
+				hboxSplit.Sensitive = true;
 			} else {
-				vboxHORI.Sensitive = false;
+				hboxSplit.Sensitive = false;
 			}
 		
 		}
@@ -967,9 +966,9 @@ namespace App.Mail
 		{
 		}
 
-		protected virtual void OnToggleMachineAccess (object sender, EventArgs e)
+		protected virtual void OnSplitToggled (object sender, EventArgs e)
 		{
-			if (checkMaintainAccess_Case.Active) {
+			if (checkSplit.Active) {
 				entphMemoryLimit.Sensitive = true; //activate the entry part so tht user can enter value manually
 			} else {
 				entphMemoryLimit.Sensitive = false;
@@ -1279,58 +1278,58 @@ namespace App.Mail
 			w25.Position = 1;
 			w25.Expand = false;
 			w25.Fill = false;
-			treeCombo = Gtk.ComboBox.NewText ();
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString178 ()));
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString179 ()));
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString180 ()));
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString181 ()));
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString182 ()));
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString183 ()));
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString184 ()));
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString185 ()));
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString186 ()));
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString187 ()));
-			treeCombo.AppendText (Catalog.GetString (StringTable.GetString188 ()));
-			treeCombo.Name = StringTable.GetString189 ();
-			treeCombo.Active = 0;
-			hboxConvertType.Add (treeCombo);
-			Gtk.Box.BoxChild w26 = (Gtk.Box.BoxChild)hboxConvertType [treeCombo];
+			comboConvertType = Gtk.ComboBox.NewText ();
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString178 ()));
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString179 ()));
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString180 ()));
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString181 ()));
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString182 ()));
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString183 ()));
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString184 ()));
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString185 ()));
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString186 ()));
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString187 ()));
+			comboConvertType.AppendText (Catalog.GetString (StringTable.GetString188 ()));
+			comboConvertType.Name = StringTable.GetString189 ();
+			comboConvertType.Active = 0;
+			hboxConvertType.Add (comboConvertType);
+			Gtk.Box.BoxChild w26 = (Gtk.Box.BoxChild)hboxConvertType [comboConvertType];
 			w26.Position = 2;
 			w26.Expand = false;
 			w26.Fill = false;
 
-			vboxHORI = new Gtk.HBox ();
-			vboxHORI.Name = StringTable.GetString190 ();
-			vboxHORI.Spacing = 2;
-			vboxHORI.BorderWidth = 1;
+			hboxSplit = new Gtk.HBox ();
+			hboxSplit.Name = StringTable.GetString190 ();
+			hboxSplit.Spacing = 2;
+			hboxSplit.BorderWidth = 1;
 			vseparator3 = new Gtk.VSeparator ();
 			vseparator3.Name = StringTable.GetString191 ();
-			vboxHORI.Add (vseparator3);
-			Gtk.Box.BoxChild w27 = (Gtk.Box.BoxChild)vboxHORI [vseparator3];
+			hboxSplit.Add (vseparator3);
+			Gtk.Box.BoxChild w27 = (Gtk.Box.BoxChild)hboxSplit [vseparator3];
 			w27.Position = 0;
 			w27.Expand = false;
 			w27.Fill = false;
-			checkMaintainAccess_Case = new Gtk.CheckButton ();
-			checkMaintainAccess_Case.CanFocus = true;
-			checkMaintainAccess_Case.Name = StringTable.GetString192 ();
-			checkMaintainAccess_Case.Label = Catalog.GetString (StringTable.GetString193 ());
-			checkMaintainAccess_Case.DrawIndicator = true;
-			checkMaintainAccess_Case.UseUnderline = true;
-			vboxHORI.Add (checkMaintainAccess_Case);
-			Gtk.Box.BoxChild w28 = (Gtk.Box.BoxChild)vboxHORI [checkMaintainAccess_Case];
+			checkSplit = new Gtk.CheckButton ();
+			checkSplit.CanFocus = true;
+			checkSplit.Name = StringTable.GetString192 ();
+			checkSplit.Label = Catalog.GetString (StringTable.GetString193 ());
+			checkSplit.DrawIndicator = true;
+			checkSplit.UseUnderline = true;
+			hboxSplit.Add (checkSplit);
+			Gtk.Box.BoxChild w28 = (Gtk.Box.BoxChild)hboxSplit [checkSplit];
 			w28.Position = 1;
 			vseparator4 = new Gtk.VSeparator ();
 			vseparator4.Name = StringTable.GetString194 ();
-			vboxHORI.Add (vseparator4);
-			Gtk.Box.BoxChild w29 = (Gtk.Box.BoxChild)vboxHORI [vseparator4];
+			hboxSplit.Add (vseparator4);
+			Gtk.Box.BoxChild w29 = (Gtk.Box.BoxChild)hboxSplit [vseparator4];
 			w29.Position = 2;
 			w29.Expand = false;
 			w29.Fill = false;
 			lblMemoryLimit = new Gtk.Label ();
 			lblMemoryLimit.Name = StringTable.GetString195 ();
 			lblMemoryLimit.LabelProp = Catalog.GetString (StringTable.GetString196 ());
-			vboxHORI.Add (lblMemoryLimit);
-			Gtk.Box.BoxChild w30 = (Gtk.Box.BoxChild)vboxHORI [lblMemoryLimit];
+			hboxSplit.Add (lblMemoryLimit);
+			Gtk.Box.BoxChild w30 = (Gtk.Box.BoxChild)hboxSplit [lblMemoryLimit];
 			w30.Position = 3;
 			w30.Expand = false;
 			w30.Fill = false;
@@ -1340,20 +1339,20 @@ namespace App.Mail
 			entphMemoryLimit.Text = Catalog.GetString (StringTable.GetString198 ());
 			entphMemoryLimit.IsEditable = true;
 			entphMemoryLimit.InvisibleChar = '●';
-			vboxHORI.Add (entphMemoryLimit);
-			Gtk.Box.BoxChild w31 = (Gtk.Box.BoxChild)vboxHORI [entphMemoryLimit];
+			hboxSplit.Add (entphMemoryLimit);
+			Gtk.Box.BoxChild w31 = (Gtk.Box.BoxChild)hboxSplit [entphMemoryLimit];
 			w31.Position = 4;
 			w31.Fill = false;
 			lblMemoryUnit = new Gtk.Label ();
 			lblMemoryUnit.Name = StringTable.GetString199 ();
 			lblMemoryUnit.LabelProp = Catalog.GetString (StringTable.GetString200 ());
-			vboxHORI.Add (lblMemoryUnit);
-			Gtk.Box.BoxChild w32 = (Gtk.Box.BoxChild)vboxHORI [lblMemoryUnit];
+			hboxSplit.Add (lblMemoryUnit);
+			Gtk.Box.BoxChild w32 = (Gtk.Box.BoxChild)hboxSplit [lblMemoryUnit];
 			w32.Position = 5;
 			w32.Expand = false;
 			w32.Fill = false;
-			hboxConvertType.Add (vboxHORI);
-			Gtk.Box.BoxChild w33 = (Gtk.Box.BoxChild)hboxConvertType [vboxHORI];
+			hboxConvertType.Add (hboxSplit);
+			Gtk.Box.BoxChild w33 = (Gtk.Box.BoxChild)hboxConvertType [hboxSplit];
 			w33.Position = 3;
 			vboxContent.Add (hboxConvertType);
 			Gtk.Box.BoxChild w34 = (Gtk.Box.BoxChild)vboxContent [hboxConvertType];
@@ -1517,13 +1516,13 @@ namespace App.Mail
 
 			this.DeleteEvent += OnDeleteEvent;
 			BrowseAction1.Activated += OnAddFileActivated;
-			ConvertAction1.Activated += ConvertCaselet;
+			ConvertAction1.Activated += OnConvertActivated;
 			QuitAction1.Activated += OnQuitActionActivated;
 			AboutAction1.Activated += On_about_activated;
 			PriceAction.Activated += PriceEvtActivated;
 			SettingsAction1.Activated += OnLicenseActivated;
 			BrowseAction2.Activated += OnAddFileActivated;
-			ConvertAction2.Activated += ConvertCaselet;
+			ConvertAction2.Activated += OnConvertActivated;
 			miUpgrade.Activated += PriceEvtActivated;
 			miActivation.Activated += OnLicenseActivated;
 			AboutAction2.Activated += On_about_activated;
@@ -1531,10 +1530,10 @@ namespace App.Mail
 			btnAddFile.Clicked += OnAddFileActivated;
 			treeView_PSTFiles.RowActivated += OnTreeViewRowActivated;
 			treeView_PSTFiles.StateChanged += OnTreeViewStateChanged;
-			treeCombo.Changed += OnTreeComboChanged;
-			checkMaintainAccess_Case.Clicked += OnToggleMachineAccess;
+			comboConvertType.Changed += OnConvertTypeChanged;
+			checkSplit.Clicked += OnSplitToggled;
 			btnBrowseTarget.Clicked += OnBrowseButtonClicked;
-			btnConvert.Clicked += ConvertCaselet;
+			btnConvert.Clicked += OnConvertActivated;
 		}
 
 		//on selection change: clear and load the messages of the selected folder
@@ -1559,7 +1558,7 @@ namespace App.Mail
 						System.Threading.Thread.Sleep(100);
 						GLib.MainContext.Iteration();
 					}
-					lblChildCount.Text = StringTable.GetString225 ()+noOfCHildFoldersofSelectedNode.ToString()+StringTable.GetString226 ();
+					lblChildCount.Text = StringTable.GetString225 ()+contentCountOfSelectedNode.ToString()+StringTable.GetString226 ();
 					treeView_Folder.Model = listStore;
 					treeView_PSTFiles.Sensitive = true;
 				}

@@ -9,7 +9,7 @@
 //     new XElement ("NameInfo", new XAttribute ("GivenName", "Ann")) or
 //     new XElement ("attachment", new XAttribute ("name", "a.bin"), base64 text).
 //   Convert (storePath, outputFormat, destination, setup): opens the store and runs
-//     ConvertProgressDialog the way MainWindow.ConvertCaselet sets it up, for an unlicensed copy;
+//     ConvertProgressDialog the way MainWindow.OnConvertActivated sets it up, for an unlicensed copy;
 //     setup may change the dialog (SplitOutput, ...) before StartConversion.
 namespace AppMail.Tests
 {
