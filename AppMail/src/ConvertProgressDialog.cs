@@ -186,7 +186,7 @@ namespace App.Mail
 							this.statusLabel.Text = this.statusText;
 							this.sourceLabel.Text = this.sourceText;
 							this.folderLabel.Text = this.folderText;
-							this.progressBar.Adjustment.Value = (double)this.progressPercent;
+							this.progressBar.Adjustment.Value = this.progressPercent;
 						}
 						GLib.MainContext.Iteration();
 					}
@@ -244,7 +244,7 @@ namespace App.Mail
 				// rounds to 17.
 				if (total > 5)
 				{
-					this.progressPercent = (int)Math.Round((double)(100 * done) / (double)total, 0);
+					this.progressPercent = (int)Math.Round((double)(100 * done) / total, 0);
 				}
 			}
 			catch
@@ -330,7 +330,7 @@ namespace App.Mail
 				this.statusText = message;
 				return;
 			}
-			MessageDialog messageDialog = new MessageDialog(this, Gtk.DialogFlags.DestroyWithParent, Gtk.MessageType.Warning, Gtk.ButtonsType.Close, message, new object[0]);
+			MessageDialog messageDialog = new MessageDialog(this, Gtk.DialogFlags.DestroyWithParent, Gtk.MessageType.Warning, Gtk.ButtonsType.Close, message);
 			messageDialog.Run();
 			messageDialog.Destroy();
 		}
@@ -400,111 +400,110 @@ namespace App.Mail
 		}
 		private string WrapText(string input, int lineLength = 100)
 		{
-			string text = StringTable.GetString3();
-			// num is the room left on the current line.
-			int num = lineLength;
-			string[] array = input.Trim().Split(new char[]
+			string result = StringTable.GetString3();
+			int room = lineLength;
+			string[] words = input.Trim().Split(new char[]
 			{
 				' '
 			});
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < words.Length; i++)
 			{
-				string text2 = array[i];
-				if (!(text2 == StringTable.GetString3()))
+				string word = words[i];
+				if (!(word == StringTable.GetString3()))
 				{
 					// A word at least one full line long is split across lines. Shorter words are
 					// placed whole.
-					int length = text2.Length;
+					int length = word.Length;
 					if (length >= lineLength)
 					{
-						if (num > 0)
+						if (room > 0)
 						{
-							text = text + text2.Substring(0, num) + StringTable.GetString230();
-							text2 = text2.Substring(num);
+							result = result + word.Substring(0, room) + StringTable.GetString230();
+							word = word.Substring(room);
 						}
 						else
 						{
-							text += StringTable.GetString230();
+							result += StringTable.GetString230();
 						}
-						text2 += StringTable.GetString60();
-						num = lineLength;
-						for (int j = 0; j < text2.Length; j++)
+						word += StringTable.GetString60();
+						room = lineLength;
+						for (int j = 0; j < word.Length; j++)
 						{
-							char c = text2.ElementAt(j);
-							if (num == 0)
+							char c = word.ElementAt(j);
+							if (room == 0)
 							{
-								text += StringTable.GetString230();
-								num = lineLength;
+								result += StringTable.GetString230();
+								room = lineLength;
 							}
-							text += c.ToString();
-							num--;
+							result += c.ToString();
+							room--;
 						}
 					}
-					else if (length + 1 <= num)
+					else if (length + 1 <= room)
 					{
-						text = text + text2 + StringTable.GetString60();
-						num -= length + 1;
+						result = result + word + StringTable.GetString60();
+						room -= length + 1;
 					}
 					else
 					{
 						// The word starts a new line, and its length plus one space is taken from
 						// a fresh lineLength.
-						num = lineLength;
-						text = text + StringTable.GetString230() + text2 + StringTable.GetString60();
-						num -= length + 1;
+						room = lineLength;
+						result = result + StringTable.GetString230() + word + StringTable.GetString60();
+						room -= length + 1;
 					}
 				}
 			}
-			return text;
+			return result;
 		}
 		private string NextPstPath()
 		{
-			string text;
+			string name;
 			if (this.SplitOutput)
 			{
-				text = this.storeName;
-				text = text.Replace(StringTable.GetString68(), StringTable.GetString3());
-				text = text.Replace(StringTable.GetString487(), StringTable.GetString3());
+				name = this.storeName;
+				name = name.Replace(StringTable.GetString68(), StringTable.GetString3());
+				name = name.Replace(StringTable.GetString487(), StringTable.GetString3());
 				// In split mode the part index is appended to the name, then SplitIndex advances
 				// so the next call names the following part.
-				text = text + StringTable.GetString24() + this.SplitIndex.ToString() + StringTable.GetString25();
+				name = name + StringTable.GetString24() + this.SplitIndex.ToString() + StringTable.GetString25();
 				this.SplitIndex++;
 			}
 			else
 			{
-				text = this.storeName;
-				text = text.Replace(StringTable.GetString68(), StringTable.GetString3());
-				text = text.Replace(StringTable.GetString487(), StringTable.GetString3());
+				name = this.storeName;
+				name = name.Replace(StringTable.GetString68(), StringTable.GetString3());
+				name = name.Replace(StringTable.GetString487(), StringTable.GetString3());
 			}
-			string text2 = string.Concat(new string[]
+			string path = string.Concat(new string[]
 			{
 				this.DestinationPath,
 				this.separator,
-				text,
+				name,
 				StringTable.GetString67()
 			});
 			// An existing file is never overwritten. A timestamp with the listed separators
 			// removed is appended to the name instead.
-			if (File.Exists(text2))
+			if (File.Exists(path))
 			{
-				string text3 = DateTime.Now.ToString();
-				text3 = text3.Replace(StringTable.GetString412(), StringTable.GetString3());
-				text3 = text3.Replace(StringTable.GetString488(), StringTable.GetString3());
-				text3 = text3.Replace(StringTable.GetString19(), StringTable.GetString3());
-				text3 = text3.Replace(StringTable.GetString489(), StringTable.GetString3());
-				text2 = string.Concat(new string[]
+				string timestamp = DateTime.Now.ToString();
+				timestamp = timestamp.Replace(StringTable.GetString412(), StringTable.GetString3());
+				timestamp = timestamp.Replace(StringTable.GetString488(), StringTable.GetString3());
+				timestamp = timestamp.Replace(StringTable.GetString19(), StringTable.GetString3());
+				timestamp = timestamp.Replace(StringTable.GetString489(), StringTable.GetString3());
+				path = string.Concat(new string[]
 				{
 					this.DestinationPath,
 					this.separator,
-					text,
-					text3,
+					name,
+					timestamp,
 					StringTable.GetString67()
 				});
 			}
 			// CurrentPstPath is set as a side effect, and callers rely on it rather than on the
 			// return value.
-			this.CurrentPstPath = text2;
-			return text2;
+			this.CurrentPstPath = path;
+			return path;
 		}
 		private void OpenTargetStorage(string path)
 		{
@@ -557,7 +556,7 @@ namespace App.Mail
 			folderPath = folderPath.Replace(StringTable.GetString500(), StringTable.GetString3());
 			folderPath = folderPath.Replace(StringTable.GetString501(), StringTable.GetString3());
 			folderPath = folderPath.Replace(StringTable.GetString502(), StringTable.GetString3());
-			string[] array = folderPath.Split(new char[]
+			string[] segments = folderPath.Split(new char[]
 			{
 				'\\'
 			});
@@ -584,52 +583,51 @@ namespace App.Mail
 				containerClass = StringTable.GetString515();
 			}
 			FolderInfo folderInfo = this.TargetStorage.RootFolder;
-			foreach (string text in array)
+			foreach (string segment in segments)
 			{
 				// Empty segments from leading or doubled separators are skipped.
-				if (!string.IsNullOrEmpty(text) && this.TargetStorage != null)
+				if (!string.IsNullOrEmpty(segment) && this.TargetStorage != null)
 				{
 					try
 					{
-						IEnumerable<FolderInfo> enumerable = folderInfo.EnumerateFolders();
-						bool flag = false;
-						foreach (FolderInfo folderInfo2 in enumerable)
+						bool found = false;
+						foreach (FolderInfo subFolder in folderInfo.EnumerateFolders())
 						{
 							// Folders are matched by exact display name. If several match, the
 							// last one enumerated is used.
-							if (folderInfo2.DisplayName == text)
+							if (subFolder.DisplayName == segment)
 							{
-								flag = true;
-								folderInfo = folderInfo2;
+								found = true;
+								folderInfo = subFolder;
 							}
 						}
-						if (!flag)
+						if (!found)
 						{
 							// With no class given, the class for a new folder is guessed from the
 							// segment name. Once set, it stays in effect for all deeper segments.
 							if (containerClass == StringTable.GetString3())
 							{
-								if (text == StringTable.GetString495())
+								if (segment == StringTable.GetString495())
 								{
 									containerClass = StringTable.GetString516();
 								}
-								else if (text == StringTable.GetString491())
+								else if (segment == StringTable.GetString491())
 								{
 									containerClass = StringTable.GetString515();
 								}
-								else if (text == StringTable.GetString490())
+								else if (segment == StringTable.GetString490())
 								{
 									containerClass = StringTable.GetString505();
 								}
-								else if (text == StringTable.GetString494())
+								else if (segment == StringTable.GetString494())
 								{
 									containerClass = StringTable.GetString508();
 								}
-								else if (text == StringTable.GetString493())
+								else if (segment == StringTable.GetString493())
 								{
 									containerClass = StringTable.GetString512();
 								}
-								else if (text == StringTable.GetString517())
+								else if (segment == StringTable.GetString517())
 								{
 									containerClass = StringTable.GetString510();
 								}
@@ -638,7 +636,7 @@ namespace App.Mail
 									containerClass = StringTable.GetString516();
 								}
 							}
-							folderInfo = folderInfo.AddSubFolder(text, containerClass);
+							folderInfo = folderInfo.AddSubFolder(segment, containerClass);
 						}
 					}
 					catch
@@ -658,31 +656,30 @@ namespace App.Mail
 				folderPath = folderPath.Replace(StringTable.GetString500(), StringTable.GetString3());
 				folderPath = folderPath.Replace(StringTable.GetString501(), StringTable.GetString3());
 				folderPath = folderPath.Replace(StringTable.GetString502(), StringTable.GetString3());
-				string[] array = folderPath.Split(new char[]
+				string[] segments = folderPath.Split(new char[]
 				{
 					'\\'
 				});
 				// Empty segments are skipped as in CreateFolderPath, so the walk follows the chain it built.
 				FolderInfo folderInfo = this.TargetStorage.RootFolder;
-				foreach (string text in array)
+				foreach (string segment in segments)
 				{
-					if (!string.IsNullOrEmpty(text) && this.TargetStorage != null)
+					if (!string.IsNullOrEmpty(segment) && this.TargetStorage != null)
 					{
 						try
 						{
-							IEnumerable<FolderInfo> enumerable = folderInfo.EnumerateFolders();
-							bool flag = false;
-							foreach (FolderInfo folderInfo2 in enumerable)
+							bool found = false;
+							foreach (FolderInfo subFolder in folderInfo.EnumerateFolders())
 							{
-								if (folderInfo2.DisplayName == text)
+								if (subFolder.DisplayName == segment)
 								{
-									flag = true;
-									folderInfo = folderInfo2;
+									found = true;
+									folderInfo = subFolder;
 								}
 							}
-							if (!flag)
+							if (!found)
 							{
-								folderInfo = folderInfo.AddSubFolder(text);
+								folderInfo = folderInfo.AddSubFolder(segment);
 							}
 						}
 						catch
@@ -705,7 +702,7 @@ namespace App.Mail
 			{
 				// Both separator kinds split the path here, unlike the mailbox-side walk, which
 				// uses backslash only.
-				string[] array = folderPath.Split(new char[]
+				string[] segments = folderPath.Split(new char[]
 				{
 					'\\',
 					'/'
@@ -736,49 +733,49 @@ namespace App.Mail
 				}
 				// The chain is built under the mailbox's message folder root.
 				Folder folder = Microsoft.Exchange.WebServices.Data.Folder.Bind(this.Exchange, WellKnownFolderName.MsgFolderRoot);
-				foreach (string text in array)
+				foreach (string segment in segments)
 				{
-					if (!string.IsNullOrEmpty(text) && this.Exchange != null)
+					if (!string.IsNullOrEmpty(segment) && this.Exchange != null)
 					{
 						try
 						{
 							// The page size of int.MaxValue asks for all child folders in one
 							// call.
 							FindFoldersResults findFoldersResults = this.Exchange.FindFolders(folder.Id, new Microsoft.Exchange.WebServices.Data.FolderView(int.MaxValue));
-							bool flag = false;
-							foreach (Microsoft.Exchange.WebServices.Data.Folder folder2 in findFoldersResults)
+							bool found = false;
+							foreach (Microsoft.Exchange.WebServices.Data.Folder childFolder in findFoldersResults)
 							{
-								if (folder2.DisplayName == text)
+								if (childFolder.DisplayName == segment)
 								{
-									flag = true;
-									folder = folder2;
+									found = true;
+									folder = childFolder;
 								}
 							}
-							if (!flag)
+							if (!found)
 							{
 								if (folderClass == StringTable.GetString3())
 								{
-									if (text == StringTable.GetString495())
+									if (segment == StringTable.GetString495())
 									{
 										folderClass = StringTable.GetString516();
 									}
-									else if (text == StringTable.GetString491())
+									else if (segment == StringTable.GetString491())
 									{
 										folderClass = StringTable.GetString515();
 									}
-									else if (text == StringTable.GetString490())
+									else if (segment == StringTable.GetString490())
 									{
 										folderClass = StringTable.GetString505();
 									}
-									else if (text == StringTable.GetString494())
+									else if (segment == StringTable.GetString494())
 									{
 										folderClass = StringTable.GetString508();
 									}
-									else if (text == StringTable.GetString493())
+									else if (segment == StringTable.GetString493())
 									{
 										folderClass = StringTable.GetString512();
 									}
-									else if (text == StringTable.GetString517())
+									else if (segment == StringTable.GetString517())
 									{
 										folderClass = StringTable.GetString510();
 									}
@@ -787,11 +784,11 @@ namespace App.Mail
 										folderClass = StringTable.GetString516();
 									}
 								}
-								Microsoft.Exchange.WebServices.Data.Folder folder3 = new Microsoft.Exchange.WebServices.Data.Folder(this.Exchange);
-								folder3.DisplayName = text;
-								folder3.FolderClass = folderClass;
-								folder3.Save(folder.Id);
-								folder = folder3;
+								Microsoft.Exchange.WebServices.Data.Folder newFolder = new Microsoft.Exchange.WebServices.Data.Folder(this.Exchange);
+								newFolder.DisplayName = segment;
+								newFolder.FolderClass = folderClass;
+								newFolder.Save(folder.Id);
+								folder = newFolder;
 							}
 						}
 						catch
@@ -856,9 +853,9 @@ namespace App.Mail
 					{
 						try
 						{
-							string text = fi.DisplayName;
-							text = this.SanitizeFileName(text);
-							mboxrdStorageWriter = new MboxrdStorageWriter(targetDirectory + this.separator + text, true);
+							string folderName = fi.DisplayName;
+							folderName = this.SanitizeFileName(folderName);
+							mboxrdStorageWriter = new MboxrdStorageWriter(targetDirectory + this.separator + folderName, true);
 						}
 						catch
 						{
@@ -877,21 +874,21 @@ namespace App.Mail
 						{
 							// File names are the per-folder item index, so the same names repeat
 							// in every folder's own directory.
-							string text = num.ToString();
+							string fileName = num.ToString();
 							if (format == StringTable.GetString79())
 							{
-								string text2 = targetDirectory + this.separator + text + StringTable.GetString519() + format;
-								mapiMessage.Save(text2, SaveOptions.DefaultEml);
+								string filePath = targetDirectory + this.separator + fileName + StringTable.GetString519() + format;
+								mapiMessage.Save(filePath, SaveOptions.DefaultEml);
 							}
 							else if (format == StringTable.GetString82())
 							{
-								string text2 = targetDirectory + this.separator + text + StringTable.GetString519() + format;
-								mapiMessage.Save(text2, SaveOptions.CreateSaveOptions(MailMessageSaveType.EmlxFormat));
+								string filePath = targetDirectory + this.separator + fileName + StringTable.GetString519() + format;
+								mapiMessage.Save(filePath, SaveOptions.CreateSaveOptions(MailMessageSaveType.EmlxFormat));
 							}
 							else if (format == StringTable.GetString80())
 							{
-								string text2 = targetDirectory + this.separator + text + StringTable.GetString519() + format;
-								mapiMessage.Save(text2, SaveOptions.DefaultMsg);
+								string filePath = targetDirectory + this.separator + fileName + StringTable.GetString519() + format;
+								mapiMessage.Save(filePath, SaveOptions.DefaultMsg);
 							}
 							else if (format == StringTable.GetString83())
 							{
@@ -900,45 +897,43 @@ namespace App.Mail
 								// still counted in num.
 								if (mapiMessage.MessageClass.ToLower().Contains(StringTable.GetString514()))
 								{
-									MapiContact mapiContact = new MapiContact();
-									mapiContact = (MapiContact)mapiMessage.ToMapiMessageItem();
-									string text2 = string.Concat(new string[]
+									MapiContact mapiContact = (MapiContact)mapiMessage.ToMapiMessageItem();
+									string filePath = string.Concat(new string[]
 									{
 										targetDirectory,
 										this.separator,
-										text,
+										fileName,
 										StringTable.GetString519(),
 										format
 									});
-									mapiContact.Save(text2, ContactSaveFormat.VCard);
+									mapiContact.Save(filePath, ContactSaveFormat.VCard);
 								}
 							}
 							else if (format == StringTable.GetString520())
 							{
 								if (mapiMessage.MessageClass.ToLower().Contains(StringTable.GetString521()))
 								{
-									MapiCalendar mapiCalendar = new MapiCalendar();
-									mapiCalendar = (MapiCalendar)mapiMessage.ToMapiMessageItem();
-									string text2 = string.Concat(new string[]
+									MapiCalendar mapiCalendar = (MapiCalendar)mapiMessage.ToMapiMessageItem();
+									string filePath = string.Concat(new string[]
 									{
 										targetDirectory,
 										this.separator,
-										text,
+										fileName,
 										StringTable.GetString519(),
 										format
 									});
-									mapiCalendar.Save(text2, AppointmentSaveFormat.Ics);
+									mapiCalendar.Save(filePath, AppointmentSaveFormat.Ics);
 								}
 							}
 							else if (format == StringTable.GetString84())
 							{
-								string text2 = targetDirectory + this.separator + text + StringTable.GetString519() + format;
-								mapiMessage.Save(text2, SaveOptions.DefaultHtml);
+								string filePath = targetDirectory + this.separator + fileName + StringTable.GetString519() + format;
+								mapiMessage.Save(filePath, SaveOptions.DefaultHtml);
 							}
 							else if (format == StringTable.GetString85())
 							{
-								string text2 = targetDirectory + this.separator + text + StringTable.GetString519() + format;
-								mapiMessage.Save(text2, SaveOptions.DefaultMhtml);
+								string filePath = targetDirectory + this.separator + fileName + StringTable.GetString519() + format;
+								mapiMessage.Save(filePath, SaveOptions.DefaultMhtml);
 							}
 							else if (format == StringTable.GetString81())
 							{
@@ -1270,16 +1265,16 @@ namespace App.Mail
 										// a skip request affects only the folder being processed.
 										this.skipFolderRequested = false;
 										this.ReportProgress(0, contentCount, StringTable.GetString545());
-										string text = folderById.RetrieveFullPath();
-										text = this.CleanFolderPath(text);
-										if (!string.IsNullOrEmpty(text))
+										string folderPath = folderById.RetrieveFullPath();
+										folderPath = this.CleanFolderPath(folderPath);
+										if (!string.IsNullOrEmpty(folderPath))
 										{
 											// The chain is first created with a container class,
 											// then resolved again to set targetFolder.
 											// ExportFolderToPst writes into targetFolder, so both
 											// calls are needed.
-											this.CreateFolderPath(text, folderById.ContainerClass);
-											this.GetOrCreateFolder(text);
+											this.CreateFolderPath(folderPath, folderById.ContainerClass);
+											this.GetOrCreateFolder(folderPath);
 											if (this.targetFolder != null)
 											{
 												this.folderText = folderById.RetrieveFullPath();
@@ -1333,23 +1328,23 @@ namespace App.Mail
 								{
 									return;
 								}
-								string text = folderById.RetrieveFullPath();
-								text = this.CleanFolderPath(text);
-								if (!string.IsNullOrEmpty(text))
+								string folderPath = folderById.RetrieveFullPath();
+								folderPath = this.CleanFolderPath(folderPath);
+								if (!string.IsNullOrEmpty(folderPath))
 								{
 									// Each source folder maps to its own directory under
 									// DestinationPath, because file names inside it are per-folder
 									// item indices.
-									text = this.CombinePath(this.DestinationPath, text);
+									folderPath = this.CombinePath(this.DestinationPath, folderPath);
 									try
 									{
-										if (!Directory.Exists(text))
+										if (!Directory.Exists(folderPath))
 										{
-											Directory.CreateDirectory(text);
+											Directory.CreateDirectory(folderPath);
 										}
 										this.skipFolderRequested = false;
-										this.folderText = text;
-										this.ExportFolderToFiles(folderById, text, this.OutputFormat);
+										this.folderText = folderPath;
+										this.ExportFolderToFiles(folderById, folderPath, this.OutputFormat);
 									}
 									catch
 									{
@@ -1373,7 +1368,7 @@ namespace App.Mail
 				this.storeName = this.storeName.ToLower().Replace(StringTable.GetString546(), StringTable.GetString3());
 				if (this.foldersToConvert != null)
 				{
-					foreach (FolderInfo fi2 in this.foldersToConvert)
+					foreach (FolderInfo fi in this.foldersToConvert)
 					{
 						if (this.cancelRequested)
 						{
@@ -1381,14 +1376,14 @@ namespace App.Mail
 						}
 						try
 						{
-							FolderInfo folderById = pstFile.GetFolderById(fi2.EntryId);
+							FolderInfo folderById = pstFile.GetFolderById(fi.EntryId);
 							if (folderById != null)
 							{
-								string text = folderById.RetrieveFullPath();
-								text = this.CleanFolderPath(text);
-								if (!string.IsNullOrEmpty(text))
+								string folderPath = folderById.RetrieveFullPath();
+								folderPath = this.CleanFolderPath(folderPath);
+								if (!string.IsNullOrEmpty(folderPath))
 								{
-									this.folderText = text;
+									this.folderText = folderPath;
 									// The working directory is emptied before each folder, which
 									// removes temporary EML files left from the previous folder's
 									// uploads.
@@ -1396,12 +1391,12 @@ namespace App.Mail
 									this.skipFolderRequested = false;
 									try
 									{
-										string text2 = this.storeName + this.separator + text;
-										text2 = text2.Replace(StringTable.GetString488(), this.separator);
+										string imapPath = this.storeName + this.separator + folderPath;
+										imapPath = imapPath.Replace(StringTable.GetString488(), this.separator);
 										// The IMAP path is prefixed with the lower-cased store
 										// name, so each source file gets its own top-level IMAP
 										// folder.
-										this.CurrentImapFolder = this.GetImapFolder(text2, StringTable.GetString3());
+										this.CurrentImapFolder = this.GetImapFolder(imapPath, StringTable.GetString3());
 										if (this.CurrentImapFolder != null)
 										{
 											// The folder is selected and subscribed before
@@ -1434,7 +1429,7 @@ namespace App.Mail
 				this.storeName = this.storeName.ToLower().Replace(StringTable.GetString546(), StringTable.GetString3());
 				if (this.foldersToConvert != null)
 				{
-					foreach (FolderInfo fi3 in this.foldersToConvert)
+					foreach (FolderInfo fi in this.foldersToConvert)
 					{
 						if (this.cancelRequested)
 						{
@@ -1442,19 +1437,19 @@ namespace App.Mail
 						}
 						try
 						{
-							FolderInfo folderById = pstFile.GetFolderById(fi3.EntryId);
+							FolderInfo folderById = pstFile.GetFolderById(fi.EntryId);
 							if (folderById != null)
 							{
-								string text = folderById.RetrieveFullPath();
-								text = this.CleanFolderPath(text);
-								if (!string.IsNullOrEmpty(text))
+								string folderPath = folderById.RetrieveFullPath();
+								folderPath = this.CleanFolderPath(folderPath);
+								if (!string.IsNullOrEmpty(folderPath))
 								{
-									this.folderText = text;
+									this.folderText = folderPath;
 									// The working directory is emptied before each folder,
 									// removing temporary files from the previous folder's uploads.
 									ConvertProgressDialog.DeleteDirectory(this.WorkingDirectory, true);
 									this.skipFolderRequested = false;
-									this.exchangeFolder = this.GetExchangeFolder(text, folderById.ContainerClass);
+									this.exchangeFolder = this.GetExchangeFolder(folderPath, folderById.ContainerClass);
 									if (this.exchangeFolder != null)
 									{
 										this.ExportFolderToExchange(folderById);
@@ -1513,11 +1508,11 @@ namespace App.Mail
 								// arithmetic, for example 2 MB gives 2 * 1024 * 1024 = 2,097,152.
 								// SplitSizeMB must stay below 2048 to stay within int range. A
 								// value of zero or less disables splitting.
-								int num2 = this.SplitSizeMB * 1024 * 1024;
+								int splitSize = this.SplitSizeMB * 1024 * 1024;
 								// The size is measured on the file as it stands on disk before
 								// each message is added. A file therefore grows past the limit by
 								// whatever the last message added before the check.
-								if (num2 > 0 && new FileInfo(this.CurrentPstPath).Length >= (long)num2)
+								if (splitSize > 0 && new FileInfo(this.CurrentPstPath).Length >= splitSize)
 								{
 									// Rolling over happens before the cancel, skip and item-limit
 									// test below, so a new file can be created even when the loop
@@ -1587,13 +1582,13 @@ namespace App.Mail
 				{
 					Directory.CreateDirectory(this.WorkingDirectory);
 				}
-				string text = this.WorkingDirectory + this.separator + StringTable.GetString547() + this.NewFileId() + StringTable.GetString548();
-				mm.Save(text, SaveOptions.DefaultEml);
+				string emlPath = this.WorkingDirectory + this.separator + StringTable.GetString547() + this.NewFileId() + StringTable.GetString548();
+				mm.Save(emlPath, SaveOptions.DefaultEml);
 				try
 				{
 					// The message goes to whichever folder is currently selected on the IMAP
 					// client.
-					this.Imap.AppendMessage(this.Imap.CurrentFolder.Name, text);
+					this.Imap.AppendMessage(this.Imap.CurrentFolder.Name, emlPath);
 				}
 				catch (Exception)
 				{
@@ -1608,12 +1603,12 @@ namespace App.Mail
 			try
 			{
 				Microsoft.Exchange.WebServices.Data.Contact contact = new Microsoft.Exchange.WebServices.Data.Contact(this.Exchange);
-				PhysicalAddressEntry physicalAddressEntry = new PhysicalAddressEntry();
-				PhysicalAddressEntry physicalAddressEntry2 = new PhysicalAddressEntry();
-				PhysicalAddressEntry physicalAddressEntry3 = new PhysicalAddressEntry();
-				EmailAddress emailAddress = new EmailAddress();
-				EmailAddress emailAddress2 = new EmailAddress();
-				EmailAddress emailAddress3 = new EmailAddress();
+				PhysicalAddressEntry workAddress = new PhysicalAddressEntry();
+				PhysicalAddressEntry homeAddress = new PhysicalAddressEntry();
+				PhysicalAddressEntry otherAddress = new PhysicalAddressEntry();
+				EmailAddress email1 = new EmailAddress();
+				EmailAddress email2 = new EmailAddress();
+				EmailAddress email3 = new EmailAddress();
 				string displayName = mc.NameInfo.DisplayName;
 				if (!string.IsNullOrEmpty(displayName))
 				{
@@ -1689,105 +1684,105 @@ namespace App.Mail
 					string text = mc.PhysicalAddresses.HomeAddress.Address;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry2.Street = text;
+						homeAddress.Street = text;
 					}
 					text = mc.PhysicalAddresses.HomeAddress.City;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry2.City = text;
+						homeAddress.City = text;
 					}
 					text = mc.PhysicalAddresses.HomeAddress.Country;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry2.CountryOrRegion = text;
+						homeAddress.CountryOrRegion = text;
 					}
 					text = mc.PhysicalAddresses.HomeAddress.CountryCode;
 					if (!string.IsNullOrEmpty(text))
 					{
 						// The country code is appended directly after the country name, with no
 						// separator.
-						physicalAddressEntry2.CountryOrRegion += text;
+						homeAddress.CountryOrRegion += text;
 					}
 					text = mc.PhysicalAddresses.HomeAddress.PostalCode;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry2.PostalCode = text;
+						homeAddress.PostalCode = text;
 					}
 					text = mc.PhysicalAddresses.HomeAddress.StateOrProvince;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry2.State = text;
+						homeAddress.State = text;
 					}
 					text = mc.PhysicalAddresses.HomeAddress.Street;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry2.Street = text;
+						homeAddress.Street = text;
 					}
 					text = mc.PhysicalAddresses.WorkAddress.Address;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry.Street = text;
+						workAddress.Street = text;
 					}
 					text = mc.PhysicalAddresses.WorkAddress.City;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry.City = text;
+						workAddress.City = text;
 					}
 					text = mc.PhysicalAddresses.WorkAddress.Country;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry.CountryOrRegion = text;
+						workAddress.CountryOrRegion = text;
 					}
 					text = mc.PhysicalAddresses.WorkAddress.PostalCode;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry.PostalCode = text;
+						workAddress.PostalCode = text;
 					}
 					text = mc.PhysicalAddresses.WorkAddress.StateOrProvince;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry.State = text;
+						workAddress.State = text;
 					}
 					text = mc.PhysicalAddresses.WorkAddress.Street;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry.Street = text;
+						workAddress.Street = text;
 					}
 					text = mc.PhysicalAddresses.OtherAddress.Address;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry3.Street = text;
+						otherAddress.Street = text;
 					}
 					text = mc.PhysicalAddresses.OtherAddress.City;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry3.City = text;
+						otherAddress.City = text;
 					}
 					text = mc.PhysicalAddresses.OtherAddress.Country;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry3.CountryOrRegion = text;
+						otherAddress.CountryOrRegion = text;
 					}
 					text = mc.PhysicalAddresses.OtherAddress.PostalCode;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry3.PostalCode = text;
+						otherAddress.PostalCode = text;
 					}
 					text = mc.PhysicalAddresses.OtherAddress.StateOrProvince;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry3.State = text;
+						otherAddress.State = text;
 					}
 					text = mc.PhysicalAddresses.OtherAddress.Street;
 					if (!string.IsNullOrEmpty(text))
 					{
-						physicalAddressEntry3.Street = text;
+						otherAddress.Street = text;
 					}
 					// All three address slots are always assigned, even when their entries stayed
 					// empty.
-					contact.PhysicalAddresses[PhysicalAddressKey.Home] = physicalAddressEntry2;
-					contact.PhysicalAddresses[PhysicalAddressKey.Business] = physicalAddressEntry;
-					contact.PhysicalAddresses[PhysicalAddressKey.Other] = physicalAddressEntry3;
+					contact.PhysicalAddresses[PhysicalAddressKey.Home] = homeAddress;
+					contact.PhysicalAddresses[PhysicalAddressKey.Business] = workAddress;
+					contact.PhysicalAddresses[PhysicalAddressKey.Other] = otherAddress;
 				}
 				catch
 				{
@@ -1795,56 +1790,56 @@ namespace App.Mail
 				try
 				{
 					// An e-mail entry is attached only when it has a name or an address.
-					bool flag = false;
+					bool hasEmail1 = false;
 					string text = mc.ElectronicAddresses.Email1.DisplayName;
 					if (!string.IsNullOrEmpty(text))
 					{
-						emailAddress.Name = text;
-						flag = true;
+						email1.Name = text;
+						hasEmail1 = true;
 					}
 					text = mc.ElectronicAddresses.Email1.EmailAddress;
 					if (!string.IsNullOrEmpty(text))
 					{
-						emailAddress.Address = text;
-						flag = true;
+						email1.Address = text;
+						hasEmail1 = true;
 					}
-					bool flag2 = false;
+					bool hasEmail2 = false;
 					text = mc.ElectronicAddresses.Email2.DisplayName;
 					if (!string.IsNullOrEmpty(text))
 					{
-						emailAddress2.Name = text;
-						flag2 = true;
+						email2.Name = text;
+						hasEmail2 = true;
 					}
 					text = mc.ElectronicAddresses.Email2.EmailAddress;
 					if (!string.IsNullOrEmpty(text))
 					{
-						emailAddress2.Address = text;
-						flag2 = true;
+						email2.Address = text;
+						hasEmail2 = true;
 					}
-					bool flag3 = false;
+					bool hasEmail3 = false;
 					text = mc.ElectronicAddresses.Email3.DisplayName;
 					if (!string.IsNullOrEmpty(text))
 					{
-						emailAddress3.Name = text;
-						flag3 = true;
+						email3.Name = text;
+						hasEmail3 = true;
 					}
 					text = mc.ElectronicAddresses.Email3.EmailAddress;
 					if (!string.IsNullOrEmpty(text))
 					{
-						emailAddress3.Address = text;
-						flag3 = true;
+						email3.Address = text;
+						hasEmail3 = true;
 					}
-					if (flag)
+					if (hasEmail1)
 					{
-						contact.EmailAddresses[EmailAddressKey.EmailAddress1] = emailAddress;
+						contact.EmailAddresses[EmailAddressKey.EmailAddress1] = email1;
 					}
-					if (flag2)
+					if (hasEmail2)
 					{
-						contact.EmailAddresses[EmailAddressKey.EmailAddress2] = emailAddress2;
+						contact.EmailAddresses[EmailAddressKey.EmailAddress2] = email2;
 					}
-					if (flag3)
+					if (hasEmail3)
 					{
-						contact.EmailAddresses[EmailAddressKey.EmailAddress3] = emailAddress3;
+						contact.EmailAddresses[EmailAddressKey.EmailAddress3] = email3;
 					}
 				}
 				catch
@@ -2050,8 +2045,7 @@ namespace App.Mail
 			try
 			{
 				Microsoft.Exchange.WebServices.Data.Task task = new Microsoft.Exchange.WebServices.Data.Task(this.Exchange);
-				MapiTask mapiTask = new MapiTask();
-				mapiTask = (MapiTask)message.ToMapiMessageItem();
+				MapiTask mapiTask = (MapiTask)message.ToMapiMessageItem();
 				try
 				{
 					task.Body = mapiTask.Body;
@@ -2070,9 +2064,9 @@ namespace App.Mail
 					}
 					// Start and due dates are always set from the source task, including default
 					// values.
-					task.StartDate = new DateTime?(mapiTask.StartDate);
+					task.StartDate = mapiTask.StartDate;
 					task.Subject = mapiTask.Subject;
-					task.DueDate = new DateTime?(mapiTask.DueDate);
+					task.DueDate = mapiTask.DueDate;
 				}
 				catch
 				{
@@ -2112,9 +2106,9 @@ namespace App.Mail
 					}
 					// Start and due dates are always set from the source task, including default
 					// values.
-					task.StartDate = new DateTime?(ts.StartDate);
+					task.StartDate = ts.StartDate;
 					task.Subject = ts.Subject;
-					task.DueDate = new DateTime?(ts.DueDate);
+					task.DueDate = ts.DueDate;
 				}
 				catch
 				{
@@ -2139,28 +2133,28 @@ namespace App.Mail
 				{
 					Directory.CreateDirectory(this.WorkingDirectory);
 				}
-				string text = this.WorkingDirectory + this.separator + StringTable.GetString547() + this.NewFileId() + StringTable.GetString548();
-				message.Save(text, SaveOptions.CreateSaveOptions(MailMessageSaveType.EmlFormat));
+				string emlPath = this.WorkingDirectory + this.separator + StringTable.GetString547() + this.NewFileId() + StringTable.GetString548();
+				message.Save(emlPath, SaveOptions.CreateSaveOptions(MailMessageSaveType.EmlFormat));
 				Microsoft.Exchange.WebServices.Data.EmailMessage emailMessage = new Microsoft.Exchange.WebServices.Data.EmailMessage(this.Exchange);
-				using (FileStream fileStream = new FileStream(text, FileMode.Open, FileAccess.Read))
+				using (FileStream fileStream = new FileStream(emlPath, FileMode.Open, FileAccess.Read))
 				{
 					// The whole EML file is read into memory. Read may return fewer bytes than
 					// asked, so the loop advances the offset until the length is consumed or the
 					// stream ends.
-					byte[] array = new byte[fileStream.Length];
-					int num = (int)fileStream.Length;
-					int num2 = 0;
-					while (num > 0)
+					byte[] content = new byte[fileStream.Length];
+					int remaining = (int)fileStream.Length;
+					int offset = 0;
+					while (remaining > 0)
 					{
-						int num3 = fileStream.Read(array, num2, num);
-						if (num3 == 0)
+						int read = fileStream.Read(content, offset, remaining);
+						if (read == 0)
 						{
 							break;
 						}
-						num2 += num3;
-						num -= num3;
+						offset += read;
+						remaining -= read;
 					}
-					emailMessage.MimeContent = new Microsoft.Exchange.WebServices.Data.MimeContent(StringTable.GetString549(), array);
+					emailMessage.MimeContent = new Microsoft.Exchange.WebServices.Data.MimeContent(StringTable.GetString549(), content);
 					fileStream.Close();
 				}
 				// The extended properties are set before Save so they are sent together with the
@@ -2173,12 +2167,11 @@ namespace App.Mail
 					emailMessage.Save(parentFolder);
 					// The temporary EML file is deleted only when the save succeeded. On failure
 					// it stays in WorkingDirectory.
-					File.Delete(text);
+					File.Delete(emlPath);
 				}
 				catch (Exception)
 				{
 				}
-				emailMessage = null;
 			}
 			catch (Exception)
 			{
@@ -2186,11 +2179,11 @@ namespace App.Mail
 		}
 		private string NewFileId()
 		{
-			byte[] array = Guid.NewGuid().ToByteArray();
+			byte[] bytes = Guid.NewGuid().ToByteArray();
 			// The four 32-bit words of a new Guid are XORed into one uint to make a short
 			// file-name token. Distinct Guids can give the same token.
-			uint num = BitConverter.ToUInt32(array, 0) ^ BitConverter.ToUInt32(array, 4) ^ BitConverter.ToUInt32(array, 8) ^ BitConverter.ToUInt32(array, 12);
-			return num.ToString(StringTable.GetString550());
+			uint token = BitConverter.ToUInt32(bytes, 0) ^ BitConverter.ToUInt32(bytes, 4) ^ BitConverter.ToUInt32(bytes, 8) ^ BitConverter.ToUInt32(bytes, 12);
+			return token.ToString(StringTable.GetString550());
 		}
 		private ImapFolderInfo CreateImapFolder(string folderPath, string folderClass)
 		{
@@ -2224,29 +2217,29 @@ namespace App.Mail
 				folderPath = folderPath.Replace(StringTable.GetString552(), StringTable.GetString19());
 				try
 				{
-					string[] array = folderPath.Split(new char[]
+					string[] levels = folderPath.Split(new char[]
 					{
 						'/'
 					});
-					string text = StringTable.GetString3();
+					string levelPath = StringTable.GetString3();
 					// Each prefix level is created in turn, for example a/b/c creates a, then a/b,
 					// then a/b/c, skipping levels that already exist.
-					foreach (string text2 in array)
+					foreach (string level in levels)
 					{
-						if (!string.IsNullOrEmpty(text2))
+						if (!string.IsNullOrEmpty(level))
 						{
-							text += text2;
+							levelPath += level;
 							try
 							{
-								if (this.Imap != null && !this.Imap.ExistFolder(text))
+								if (this.Imap != null && !this.Imap.ExistFolder(levelPath))
 								{
-									this.Imap.CreateFolder(text);
+									this.Imap.CreateFolder(levelPath);
 								}
 							}
 							catch
 							{
 							}
-							text += StringTable.GetString19();
+							levelPath += StringTable.GetString19();
 						}
 					}
 				}
