@@ -49,7 +49,7 @@ namespace App.Mail {
         string accounttype = StringTable.GetString87();
         string errorText = StringTable.GetString3();
 
-        string EMAIL_SERVER = StringTable.GetString3();
+        string EXCHANGE_VERSION = StringTable.GetString3();
         string PASSWORD = StringTable.GetString3();
 
         string USERNAME = StringTable.GetString3();
@@ -71,12 +71,12 @@ namespace App.Mail {
 
         private void __Showmsg(string _text) {
 
-            MessageDialog test = new MessageDialog(this, Gtk.DialogFlags.Modal,
+            MessageDialog dialog = new MessageDialog(this, Gtk.DialogFlags.Modal,
                     Gtk.MessageType.Info, Gtk.ButtonsType.Ok,
                     _text);
 
-            test.Run();
-            test.Destroy();
+            dialog.Run();
+            dialog.Destroy();
         }
 
         void OnBtOkClicked(object sender, EventArgs e) {
@@ -150,7 +150,7 @@ namespace App.Mail {
 
             USERNAME = _username;
             PASSWORD = _password;
-            EMAIL_SERVER = _version;
+            EXCHANGE_VERSION = _version;
             X_EXCHANGE_URL = _server;
 
             this.Succeeded = false;
@@ -219,7 +219,7 @@ namespace App.Mail {
 
                 } else {
 
-                    ExchangeVersion version = ExVersionOption(EMAIL_SERVER);
+                    ExchangeVersion version = ExVersionOption(EXCHANGE_VERSION);
 
                     Service = new ExchangeService(version);
 

@@ -94,12 +94,12 @@ namespace App.Mail {
 
         private void __Showmsg(string _text) {
 
-            MessageDialog test = new MessageDialog(this, Gtk.DialogFlags.Modal,
+            MessageDialog dialog = new MessageDialog(this, Gtk.DialogFlags.Modal,
                     Gtk.MessageType.Info, Gtk.ButtonsType.Ok,
                     _text);
 
-            test.Run();
-            test.Destroy();
+            dialog.Run();
+            dialog.Destroy();
         }
 
         private void Request(string _userName, string _password, string _secureopt, string _server, string _port) {

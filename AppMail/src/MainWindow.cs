@@ -26,7 +26,7 @@ namespace App.Mail
 		string productKey = StringTable.GetString1 ();
 		string status = StringTable.GetString3 ();
 		string selectedConvertType = StringTable.GetString2 ();
-		string selectedPath = StringTable.GetString3 ();
+		string selectedTitle = StringTable.GetString3 ();
 		string targetpath = StringTable.GetString3 ();
 		ContactRecord configRecord = new ContactRecord ();
 		BookRecord priceRecord = new BookRecord ();
@@ -827,11 +827,11 @@ namespace App.Mail
 		//remove slecected pst from browsed list
 		protected virtual void OnRemovefile_activated (object sender, System.EventArgs e)
 		{
-			if (!string.IsNullOrEmpty (selectedPath)) {
+			if (!string.IsNullOrEmpty (selectedTitle)) {
 				try {
 					foreach (StorageDocument fileInfObj in pstFiles.ToArray()) {
 						try {
-							if (fileInfObj.Title == selectedPath) {
+							if (fileInfObj.Title == selectedTitle) {
 								pstFiles.Remove (fileInfObj);
 							}
 						} catch {
@@ -851,8 +851,8 @@ namespace App.Mail
 			TreeIter iter;
 			model.GetIter (out iter, args.Path);
 			// Column 2 holds the file's title; column 0 is its check box.
-			object path = model.GetValue (iter, 2);
-			selectedPath = path.ToString ();
+			object title = model.GetValue (iter, 2);
+			selectedTitle = title.ToString ();
 		}
 
 

@@ -1,4 +1,4 @@
-// Issue 5: uploading a store to IMAP, against the local server of stubs/imap/dovecot.sh
+// Uploading a store to IMAP, against the local server of stubs/imap/dovecot.sh
 // (127.0.0.1:1143, user appmail). The server is read back with MailKit; what the tests create
 // there is deleted afterwards.
 namespace AppMail.Tests
